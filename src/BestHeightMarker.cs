@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BestHeightMarker : MonoBehaviour 
+{
+	public UILabel label;
+}

@@ -1,0 +1,5 @@
+public class BoostInfo
+{
+	public bool UseHeadStart = false;
+    public bool UseScoreBooster = false;
+}

@@ -1,0 +1,8 @@
+namespace Fibers
+{
+	public enum FiberBucket
+	{
+		Manual,
+		Update
+	}
+}

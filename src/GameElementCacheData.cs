@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class GameElementCacheData : ScriptableObject 
+{
+	public List<string> gameElements;
+}

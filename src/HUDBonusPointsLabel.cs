@@ -1,0 +1,43 @@
+using UnityEngine;
+using Fibers;
+using System.Collections;
+
+public class HUDBonusPointsLabel : MonoBehaviour
+{
+	public Transform pivot;
+	public UILabel label;
+	public AnimationCurve FadeCurve;
+	public AnimationCurve MoveCurve;
+	public AnimationCurve ScaleCurve;
+
+	public Fiber animateFiber;
+
+	public void Initialize(string text)
+	{
+		label.text = text;
+
+		animateFiber = new Fiber(Animate(), FiberBucket.Manual);
+		animateFiber.Step();
+	}
+
+	void Update()
+	{
+		if(animateFiber != null)
+		{
+			animateFiber.Step();
+		}
+	}
+
+	IEnumerator Animate()
+	{
+		yield return FiberHelper.Compound
+		(
+			FiberAnimations.FadeUILabel(label, 0, 1, FadeCurve),
+			FiberAnimations.MoveLocalTransform(pivot, new Vector3(0,0,-5), new Vector3(0,1,-5), MoveCurve),
+			FiberAnimations.ScaleTransform(pivot, Vector3.zero, Vector3.one, ScaleCurve)
+		);
+
+		GameObject.Destroy(gameObject);
+	}
+
+}

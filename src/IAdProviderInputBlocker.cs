@@ -1,0 +1,7 @@
+using System.Collections;
+
+interface IAdProviderInputBlocker
+{
+	IEnumerator Show();
+	IEnumerator Hide();
+}

@@ -1,0 +1,13 @@
+public enum ItemModifierType
+{
+	MagnetDuration,
+	MagnetSpawnProbability,
+	BubbleDuration,
+	BubbleSpawnProbability,
+	MushroomDuration,
+	MushroomSpawnProbability,
+	RocketDuration,
+	RocketSpawnProbability,
+	DoubleStarsDuration,
+	DoubleStarsSpawnProbability,
+}

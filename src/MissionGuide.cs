@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MissionGuide : MonoBehaviour
+{
+	public UILabel text;
+	public UILabel progressText;
+}

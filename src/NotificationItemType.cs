@@ -1,0 +1,7 @@
+public enum NotificationItemType
+{
+	None = 0,
+	Bag,
+	MysteryBox,
+	SuperMysteryBox
+}

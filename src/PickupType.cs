@@ -1,0 +1,9 @@
+public enum PickupType{
+	None,
+	Magnet,
+	Rocket,
+	DoubleStars,
+	AllBouncers,
+	MysteryBox,
+	Drifter
+}

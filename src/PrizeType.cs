@@ -1,0 +1,7 @@
+public enum PrizeType
+{
+	None,
+	Coins,
+	MysteryBox,
+	SuperMysteryBox
+}

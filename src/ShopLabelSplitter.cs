@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShopLabelSplitter : MonoBehaviour
+{
+	public UILabel label;
+	public UILocalize localize;
+}

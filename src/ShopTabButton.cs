@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShopTabButton : MonoBehaviour
+{
+	public UISprite activeSprite;
+	public UISprite inactiveSprite;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct UIEvent
+{
+	public GameObject		sender;
+	public object			payload;
+}
