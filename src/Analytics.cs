@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
-using com.qualadex.core.datatypes.iap;
 
-using com.qualadex.core.core;
-using com.qualadex.core.datatypes.remoteconfig;
 
 public static class Analytics {
 

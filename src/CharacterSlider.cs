@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using OutfitDatabase;
+using static OutfitDatabase;
 
 public class CharacterSlider : MonoBehaviour
 {

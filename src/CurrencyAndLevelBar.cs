@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Fibers;
-using Instantiator;
+using static Instantiator;
 
 public class CurrencyAndLevelBar : UIContainer {
 

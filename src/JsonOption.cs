@@ -18,5 +18,7 @@ enum JsonOption
 	// use to serialize/deserialize collections
 	// - serialized: {"list":[{..1st item..},{..2nd item..},..]}
 	// - deserialized: {"list":[0] => 1st item, "list"[1] => 2nd item, ..}
-	Container
+	Container,
+
+	Exclude
 }

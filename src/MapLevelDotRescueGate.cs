@@ -1,4 +1,4 @@
-using Instantiator;
+using static Instantiator;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Instantiator;
+using static Instantiator;
 using System.Collections;
 using UnityEngine;
 
@@ -96,7 +96,7 @@ public class MapLevelDotSideQuest : MapLevelDot
                     id /= 1000;
                 }
 
-                var i = t.GetComponentInChildren<Instantiator.Instantiator>();
+                var i = t.GetComponentInChildren<Instantiator>();
                 if (i != null && i.GetInstance<MapLevelDot>() != null)
                 {
                     var c = i.GetInstance<MapLevelDot>();

@@ -12,8 +12,8 @@ public class MapLevelStartNormalView : View
     public UISprite playButtonSprite;
 
 	public UILabel labelTitle;
-	public Instantiator.Instantiator Leaderboard;
-    public Instantiator.Instantiator characterSelection;
+	public Instantiator Leaderboard;
+    public Instantiator characterSelection;
 	
 	private MapLevel mapLevel;
 

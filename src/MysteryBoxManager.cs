@@ -63,7 +63,8 @@ public class MysteryBoxManager
         Lives,
         Diamonds,
         Headstarts,
-        LevelBoosts
+        LevelBoosts,
+        Item
     }
 
 	[System.Serializable]

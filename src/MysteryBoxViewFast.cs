@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UI;
 using Fibers;
-using Prime31;
 
 /// <summary>
 /// View for opening mystery boxes/loot boxes.

@@ -27,4 +27,5 @@ public enum ShopItemType
 	MushroomPowerup,
 	BubblePowerup,
 	WatchAdWithCounter,
+	Title,
 }

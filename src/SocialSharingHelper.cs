@@ -165,14 +165,14 @@ public static class SocialSharingHelper
                 if (Director.FacebookClient.IsSessionValid == false)
                 {
                     // Tell the user they failed because they didnt log in
-                    Fibers.FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/MessageBoxView", new MessageBoxParams(
+                    FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/MessageBoxView", new MessageBoxParams(
                         Language.Get("TITLE_SHARE_FAILED", "Message_Box"),
                         Language.Get("ERROR_NOT_LOGGED_STORY", "Message_Box"))));
                 }
                 else
                 {
                     // Tell the user they failes because they didnt grant permissions
-                    Fibers.FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/MessageBoxView", new MessageBoxParams(
+                    FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/MessageBoxView", new MessageBoxParams(
                         Language.Get("TITLE_SHARE_FAILED", "Message_Box"),
                         Language.Get("ERROR_PERMISSIONS_STORY", "Message_Box"))));
                 }
@@ -184,7 +184,7 @@ public static class SocialSharingHelper
         {
             var text = string.Format(Language.Get("FB_POSTING_PLEASE_WAIT"));
             var progressView = View.Load("UI/ProgressBoxView", text, Director.ViewManager);
-            Fibers.FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr(progressView));
+            FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr(progressView));
             yield return null;
 
             yield return doShareCallback((err) =>

@@ -148,7 +148,7 @@ public class Tutorial : MonoBehaviour
     {
         Director.MysteryBoxManager.ClaimPendingBox();
 
-        MysteryBoxViewFast mysteryView = View.Load("UI/MysteryBoxView", new MysteryBoxViewFast.MysteryBoxViewParameters(MysteryBoxManager.BoxType.Normal), Director.ViewManager) as MysteryBoxViewFast;
+        MysteryBoxViewFast mysteryView = View.Load("UI/MysteryBoxView", new MysteryBoxViewFast.MysteryBoxViewParameters(MysteryBoxManager.BoxType.Normal, null), Director.ViewManager) as MysteryBoxViewFast;
         mysteryView.DisableFadeOut = true;
         yield return Director.ViewManager.ShowModalOverlayCr(mysteryView);
         

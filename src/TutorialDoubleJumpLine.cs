@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Instantiator;
+using static Instantiator;
 
 [RequireComponent (typeof (MeshFilter))]
 [RequireComponent (typeof (MeshRenderer))]

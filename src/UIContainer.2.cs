@@ -1,21 +1,5 @@
 using UnityEngine;
 
-public enum VerticalAnchor
-{
-    Bottom,
-    Middle,
-    Top,
-    None,
-    TopAndBottom,
-}
-public enum HorizontalAnchor
-{
-    Left,
-    Middle,
-    Right,
-    None,
-    LeftAndRight,
-}
 
 [ExecuteInEditMode]
 public class UISpriteContainer : MonoBehaviour
