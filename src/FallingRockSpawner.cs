@@ -30,7 +30,7 @@ public class FallingRockSpawner : GameElementTraits {
 		
 		Player player = other.GetComponent<Player>();
 		if (player != null) {
-			if (player.State != Player.PlayerState.HeadStart)
+			if (player.State != Player.States.HeadStart)
 				GameEssientials.Instance.moduleController.SpawnRandomFallingRock();
 			hasSpawnedRock = true;
 		}

@@ -1,0 +1,7 @@
+public class AchievementManager
+{
+	public void SessionStarted()
+	{
+		Director.UserSettingsManager.SessionsPlayed++;
+	}
+}

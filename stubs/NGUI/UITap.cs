@@ -1,0 +1,78 @@
+// Stand-in for the touch handling of NGUI 2.x's UICamera: the start program (not Unity API) taps a point or a named object, and the object gets NGUI's messages.
+using UnityEngine;
+
+namespace StandIn
+{
+	public static class UITap
+	{
+		/// <summary>Taps the nearest enabled collider under a screen point, asking the UICameras with the highest camera depth first.</summary>
+		public static bool TapAt (Vector2 screenPos)
+		{
+			UICamera[] cams = UICamera.list.ToArray();
+			System.Array.Sort(cams, (a, b) => b.depth.CompareTo(a.depth));
+			foreach (UICamera cam in cams)
+			{
+				RaycastHit hit;
+				if (cam.camera != null && cam.Raycast(cam.camera.ScreenPointToRay(screenPos), out hit))
+				{
+					Deliver(hit.collider.gameObject, cam.camera, screenPos, hit);
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Taps the active object of that name that has an enabled collider (on the topmost camera if several); false if there is none.</summary>
+		public static bool TapNamed (string name)
+		{
+			GameObject best = null;
+			float bestDepth = 0f;
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				if (!c.enabled || c.gameObject.name != name) continue;
+				UICamera cam = UICamera.FindCameraForLayer(c.gameObject.layer);
+				float depth = cam != null ? cam.depth : float.MinValue;
+				if (best == null || depth >= bestDepth)
+				{
+					best = c.gameObject;
+					bestDepth = depth;
+				}
+			}
+			if (best == null) return false;
+			Tap(best);
+			return true;
+		}
+
+		/// <summary>Taps the object itself, at the middle of its collider on the screen of the UICamera that draws its layer.</summary>
+		public static void Tap (GameObject go)
+		{
+			UICamera cam = UICamera.FindCameraForLayer(go.layer);
+			Camera camera = cam != null ? cam.camera : Camera.main;
+			Collider c = go.collider;
+			Vector2 pos = Vector2.zero;
+			RaycastHit hit = new RaycastHit();
+			if (camera != null)
+			{
+				pos = camera.WorldToScreenPoint(c != null ? c.bounds.center : go.transform.position);
+				if (c != null) c.Raycast(camera.ScreenPointToRay(pos), out hit, float.MaxValue);
+			}
+			Deliver(go, camera, pos, hit);
+		}
+
+		// As NGUI does for a touch that goes down and up without moving: press, release, click.
+		static void Deliver (GameObject go, Camera camera, Vector2 pos, RaycastHit hit)
+		{
+			UICamera.currentTouch = new UICamera.MouseOrTouch();
+			UICamera.currentTouch.pos = pos;
+			UICamera.currentCamera = camera;
+			UICamera.lastHit = hit;
+
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPressAtPos", pos, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnReleaseAtPos", pos, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			UICamera.currentTouch = null;
+		}
+	}
+}
