@@ -76,11 +76,6 @@ public class MapLevelSession
 		}
 	}
 
-	public int Stars
-	{
-		get { return IsMissionComplete ? Level.GetStarsFromScore(FullPoints) : 0; }
-	}
-
 	#region Clock
 
 	// Level 1 and levels with disableClock have no clock (as HUDTikiClock shows).
