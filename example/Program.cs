@@ -182,7 +182,7 @@ public static class Program
 		List<string> texts = new List<string>();
 		foreach (UILabel label in top.GetComponentsInChildren<UILabel>())
 		{
-			if (!string.IsNullOrEmpty(label.text))
+			if (label.enabled && !string.IsNullOrEmpty(label.text))
 				texts.Add(label.name + "=\"" + label.text.Replace("\n", " ") + "\"");
 		}
 		string line = "  " + top.name + ": " + string.Join(", ", texts.ToArray());

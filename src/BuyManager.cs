@@ -19,7 +19,7 @@ public static class BuyManager
 	{
 		UserSettingsManager settings = Director.UserSettingsManager;
 		if (settings.Coins < coins)
-			yield return Director.ViewManager.ShowModalOverlayCr("UI/ShopView");
+			yield return ShowShop();
 
 		if (settings.Coins < coins)
 		{
@@ -34,7 +34,7 @@ public static class BuyManager
 	{
 		UserSettingsManager settings = Director.UserSettingsManager;
 		if (settings.Diamonds < diamonds)
-			yield return Director.ViewManager.ShowModalOverlayCr("UI/ShopView");
+			yield return ShowShop();
 
 		if (settings.Diamonds < diamonds)
 		{
@@ -43,6 +43,13 @@ public static class BuyManager
 		}
 		settings.Diamonds -= diamonds;
 		callback(null);
+	}
+
+	// The player is short: the shop opens, unless it is what the player is buying in.
+	private static IEnumerator ShowShop()
+	{
+		if (!(Director.ViewManager.TopView is ShopViewController))
+			yield return Director.ViewManager.ShowModalOverlayCr("UI/ShopView");
 	}
 
 	public static IEnumerator DoHardCurrencyPurchase(BuyOptionID option, Action<object> callback)

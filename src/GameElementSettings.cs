@@ -10,7 +10,7 @@ public static class GameElementSettings
 	public enum Id
 	{
 		NULL,
-		Unknown,
+		Unknown = NULL,
 		Platform,
 		PlatformBreakable,
 		PlatformDeadly,

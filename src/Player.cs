@@ -71,6 +71,7 @@ public class Player : MonoBehaviour
 	int starStreak;
 	int streakPoints;
 	float secondTimer;
+	float lastY;
 
 	void Awake()
 	{
@@ -128,6 +129,7 @@ public class Player : MonoBehaviour
 
 	void Move(float dt)
 	{
+		lastY = transform.position.y;
 		Vector3 v = rigidbody.velocity;
 		if (IsDead)
 		{
@@ -328,7 +330,7 @@ public class Player : MonoBehaviour
 	void TryLand(Collider c)
 	{
 		Bounds b = c.bounds;
-		if (rigidbody.velocity.y > 0f || rocket.IsActive || transform.position.y < b.center.y + b.size.y * 0.5f)
+		if (rigidbody.velocity.y > 0f || rocket.IsActive || Mathf.Max(transform.position.y, lastY) < b.center.y + b.size.y * 0.5f)
 			return;
 		PlatformBreakable breakable = c.GetComponent<PlatformBreakable>();
 		if (breakable != null && breakable.Broken)
