@@ -8,7 +8,8 @@ using StandIn;
 /// The start: does the Unity player's part. It builds the first scene (the object holding
 /// LoadingController and the blank children its fields name), runs frames, passes the device input
 /// given on the command line, and prints what a player would see change.
-/// Input: frames N | until NAME | tap NAME | touch | tilt X | key KEYCODE
+/// Input: frames N | until NAME | tap NAME | tap NAME@TEXT (the NAME nearest a label showing TEXT) | touch |
+/// tilt X | key KEYCODE
 /// </summary>
 public static class Program
 {
@@ -42,7 +43,7 @@ public static class Program
 				i++;
 				break;
 			case "tap":
-				Console.WriteLine(UITap.TapNamed(arg) ? "> tap " + arg : "> tap " + arg + ": nothing there to tap");
+				Console.WriteLine(Tap(arg) ? "> tap " + arg : "> tap " + arg + ": nothing there to tap");
 				Frames(1, null);
 				i++;
 				break;
@@ -107,6 +108,34 @@ public static class Program
 		LoadingBar bar = go.AddComponent<LoadingBar>();
 		bar.fill = go.AddComponent<UIFilledSprite>();
 		return bar;
+	}
+
+	static bool Tap(string name)
+	{
+		int at = name.IndexOf('@');
+		if (at < 0)
+			return UITap.TapNamed(name);
+		string text = name.Substring(at + 1);
+		GameObject best = null;
+		int bestDepth = int.MaxValue;
+		foreach (GameObject go in Engine.FindActive(name.Substring(0, at)))
+		{
+			int depth = 0;
+			for (Transform t = go.transform.parent; t != null && depth < bestDepth; t = t.parent, depth++)
+			{
+				foreach (UILabel label in t.GetComponentsInChildren<UILabel>())
+				{
+					if (label.enabled && label.text.Contains(text) && go.collider != null && go.collider.enabled)
+					{
+						best = go;
+						bestDepth = depth;
+					}
+				}
+			}
+		}
+		if (best != null)
+			UITap.Tap(best);
+		return best != null;
 	}
 
 	// Runs frames (until an active object of that name shows, if a name is given), printing changes.
