@@ -79,6 +79,8 @@ public static class Program
 	// The first scene: LoadingController and the blank objects its fields name.
 	static void CreateLoadingScene()
 	{
+		shownViews.Clear();
+		lastTopText = lastProgress = lastHud = lastMap = "";
 		GameObject root = new GameObject("LoadingController");
 		LoadingController loading = root.AddComponent<LoadingController>();
 		loading.storyLoad = Child(root, "storyLoad");
