@@ -11,7 +11,7 @@ static class TestWorld
 {
 	public static void Fresh()
 	{
-		Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+		Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".json");
 		File.Delete(Engine.PlayerPrefsPath);
 		Restart();
 	}
