@@ -44,6 +44,10 @@ public class CharacterSelectionItem : MonoBehaviour
 			if (Changed != null)
 				Changed(this);
 		};
-		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("OutfitInfoView", param));
+		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("OutfitInfoView", param, delegate(object result)
+		{
+			if (result is OutfitDatabase.OutfitPreset)
+				transform.parent.GetComponent<CharacterSlider>().SelectItem(Outfit);
+		}));
 	}
 }

@@ -43,6 +43,7 @@ public class MysteryBoxBeachMenu : MonoBehaviour
 		{
 			return;
 		}
+		Director.MysteryBoxManager.ClaimPendingBox();
 		Director.Instance.StartCoroutine(
 			Director.ViewManager.ShowModalOverlayCr(
 				"MysteryBoxView",

@@ -197,6 +197,7 @@ public class MysteryBoxViewFast : View
 			yield return AnimateOutfit(currentPrize);
 			break;
 		
+		case MysteryBoxManager.BoxPrizeType.OutfitItem:
 		case MysteryBoxManager.BoxPrizeType.Item:
 			yield return AnimateItem(currentPrize);
 			break;
@@ -243,6 +244,12 @@ public class MysteryBoxViewFast : View
 		
 		case MysteryBoxManager.BoxPrizeType.BagOfCoins:
 			prizeObject = bagOfCoinsPrefab.transform;
+			break;
+		case MysteryBoxManager.BoxPrizeType.Headstarts:
+			prizeObject = headstartPrize.transform;
+			break;
+		case MysteryBoxManager.BoxPrizeType.LevelBoosts:
+			prizeObject = levelBoostPrize.transform;
 			break;
 		}
 		prizeObject.gameObject.SetActiveRecursively(true);
