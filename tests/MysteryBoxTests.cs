@@ -7,21 +7,21 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-// What the engine writes to stderr (script exceptions, errors) while a test runs.
-sealed class ErrorLog : IDisposable
-{
-	readonly TextWriter console = Console.Error;
-	readonly StringWriter log = new StringWriter();
-
-	public ErrorLog() { Console.SetError(log); }
-
-	public string Text { get { return log.ToString(); } }
-
-	public void Dispose() { Console.SetError(console); }
-}
-
 public class MysteryBoxTests
 {
+	// What the engine writes to stderr (script exceptions, errors) while a test runs.
+	internal sealed class ErrorLog : IDisposable
+	{
+		readonly TextWriter console = Console.Error;
+		readonly StringWriter log = new StringWriter();
+
+		public ErrorLog() { Console.SetError(log); }
+
+		public string Text { get { return log.ToString(); } }
+
+		public void Dispose() { Console.SetError(console); }
+	}
+
 	static readonly string[] OpenBox = { "tap", "BackCollider", "frames", "110", "tap", "BackCollider", "frames", "20" };
 
 	[Fact]

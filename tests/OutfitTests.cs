@@ -14,7 +14,7 @@ public class OutfitTests
 		string output;
 		try
 		{
-			using (ErrorLog errors = new ErrorLog())
+			using (MysteryBoxTests.ErrorLog errors = new MysteryBoxTests.ErrorLog())
 			{
 				// 10 diamonds < 20: the shop opens, 20 more are bought, and the unlock goes through when it closes
 				output = TestWorld.Run("frames", "200", "tap", "1", "frames", "30", "tap", "1", "frames", "10",
@@ -187,7 +187,7 @@ public class OutfitTests
 		foreach (string level in new[] { "1", "2", "3" })
 			PlayerPrefs.SetInt("MapLevel." + level + ".missionComplete", 1);
 		string output;
-		using (ErrorLog errors = new ErrorLog())
+		using (MysteryBoxTests.ErrorLog errors = new MysteryBoxTests.ErrorLog())
 		{
 			output = TestWorld.Run("frames", "200", "tap", "3-1", "frames", "30", "tap", "ButtonPlay", "tilt", "0.3",
 				"until", "MapLevelResultView", "frames", "60", "tap", "ButtonClaim", "frames", "60", "touch", "frames", "30");
@@ -199,7 +199,7 @@ public class OutfitTests
 		Assert.Equal("MainMenuView", Director.ViewManager.TopView.name);
 
 		// an unknown outfit: nothing to wear, no exception
-		using (ErrorLog errors = new ErrorLog())
+		using (MysteryBoxTests.ErrorLog errors = new MysteryBoxTests.ErrorLog())
 		{
 			FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/UnlockOutfitView", "Nobody"));
 			TestWorld.Frames(5);

@@ -62,6 +62,7 @@ public class ShopAndCurrencyTests
 	public void RealMoneyItemsGiveNothingUnpaidAndTheirGoodsWhenPaid()
 	{
 		TestWorld.Fresh();
+		GameAnalyticsAndroid.Calls.Clear();
 		string[] buyAll = { "tap", "CoinsTab", "frames", "5", "tap", "BuyButton@Bag", "frames", "5", "tap", "BuyButton@Double", "frames", "5",
 			"tap", "DiamondsTab", "frames", "5", "tap", "BuyButton@Pile", "frames", "5" };
 		TestWorld.Run(MysteryBoxTests.Concat(new[] { "frames", "200", "tap", "ShopButton", "frames", "10" }, buyAll));
