@@ -87,14 +87,18 @@ public class MapMenu : MonoBehaviour
 				yield return Director.ViewManager.FadeOutVignetteCr();
 				while (Game.Instance.ActiveMapLevelSession != null)
 					yield return null;
+				if (!Game.Instance.LastMapLevelSession.IsMissionComplete)
+					Director.UserSettingsManager.Lives--;
 
 				gameObject.SetActiveRecursively(true);
 				MenuOverlayUpdated();
 				yield return Director.ViewManager.ShowModalOverlayCr("UI/MapLevelResultView", null, delegate(object r) { result = r; });
 			}
-			while (result is int && (int)result == MapLevelResultView.MR_RETRY);
+			while (result is int && (int)result == MapLevelResultView.MR_RETRY && Director.UserSettingsManager.Lives > 0);
 
-			if (result is OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
+			if (result is int && (int)result == MapLevelResultView.MR_RETRY)
+				dot = FindDot(level.id); // no lives left: the start view tells so
+			else if (result is OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
 				yield return Director.ViewManager.ShowModalOverlayCr("UI/UnlockOutfitView", ((OutfitPreset)result).ID);
 			else if (result is int && (int)result == MapLevelResultView.MR_NEXT)
 				dot = FindDot(level.id + 1);
