@@ -239,6 +239,8 @@ public static class Program
 				text += " " + level.GetStarsFromScore(state.bestScore) + " stars";
 			dots.Add(text);
 		}
+		foreach (MapGate gate in MapMenu.Instance.GetComponentsInChildren<MapGate>())
+			dots.Add("gate " + gate.Instantiator.name + (gate.GetIsUnlocked() ? "" : " locked") + " " + gate.NumKeys + "/3 keys");
 		string line = "map: " + string.Join(" | ", dots.ToArray());
 		if (line != lastMap)
 			Console.WriteLine(line);

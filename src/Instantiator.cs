@@ -79,6 +79,14 @@ public class Instantiator : MonoBehaviour
 		return go != null ? go.GetComponent<T>() : null;
 	}
 
+	// A reference to another Instantiator's instance is kept as the path of that Instantiator from the root.
+	Component FindReferenced(string path, Type type)
+	{
+		Transform held = transform.root.Find(path);
+		Instantiator holder = held != null ? held.GetComponent<Instantiator>() : null;
+		return holder != null && holder.GetInstance() != null ? holder.GetInstance().GetComponent(type) : null;
+	}
+
 	/// <summary>Sets the [SerializeProperty] properties of the instance's components from a table of name -> value.</summary>
 	public void ApplyParameters(object parameters)
 	{
@@ -97,9 +105,12 @@ public class Instantiator : MonoBehaviour
 					value = value is string ? Enum.Parse(type, (string)value) : Enum.ToObject(type, Convert.ToInt32(value));
 				else if (value != null && !type.IsInstanceOfType(value))
 				{
-					if (!typeof(IConvertible).IsAssignableFrom(type))
-						continue; // object references are not kept in the table
-					value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+					if (typeof(Component).IsAssignableFrom(type))
+						value = FindReferenced(value.ToString(), type);
+					else if (!typeof(IConvertible).IsAssignableFrom(type))
+						continue; // other objects are not kept in the table
+					else
+						value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				property.SetValue(component, value, null);
 			}

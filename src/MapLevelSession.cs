@@ -27,8 +27,8 @@ public class MapLevelSession
 
 	void HandleGameEvent(GameEvent e)
 	{
-		if (e.type == GameEventType.ScoreIncreased)
-			BasePoints += e.amount;
+		if (e.type == GameEventType.ScoreIncreased && !IsMissionComplete)
+			BasePoints += e.amount; // the score is final once the mission is complete (HUDMissionComplete counts it up)
 
 		if (e.type != MainEventType)
 			return;

@@ -9,11 +9,18 @@ public class MapMenu : MonoBehaviour
 {
 	public static MapMenu Instance { get; private set; }
 
+	public UIScrollableHorizontalPanelBase panel;
+
 	private bool levelFlowRunning;
 
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	void Start()
+	{
+		panel.MoveChildrenToScrollRoot();
 	}
 
 	public void Show()
@@ -64,13 +71,29 @@ public class MapMenu : MonoBehaviour
 		FiberCtrl.Pool.Run(LevelFlow(e.sender.GetComponent<Instantiator>().GetInstance<MapLevelDot>()));
 	}
 
+	// Side-quest and rescue dots are played only with the stars they ask for.
+	static bool IsPlayable(MapLevelDot dot)
+	{
+		MapLevelDotRescueGate rescue = dot as MapLevelDotRescueGate;
+		MapLevelDotSideQuest side = dot as MapLevelDotSideQuest;
+		return (rescue == null || rescue.IsPlayable()) && (side == null || side.IsPlayable());
+	}
+
+	// An unlocked gate shows its keys; it opens with 3.
+	void GateClicked(UIEvent e)
+	{
+		MapGate gate = e.sender.transform.parent.GetComponent<Instantiator>().GetInstance<MapGate>();
+		if (gate.GetIsUnlocked() && !gate.GetIsComplete())
+			FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MapGateInfoView", gate.NumKeys));
+	}
+
 	// Start view -> play -> result, until the player goes back to the map.
 	IEnumerator LevelFlow(MapLevelDot dot)
 	{
 		levelFlowRunning = true;
 		bool played = false;
 		object result = null;
-		while (dot != null)
+		while (dot != null && IsPlayable(dot))
 		{
 			yield return Director.ViewManager.ShowModalOverlayCr("UI/MapLevelStartNormalView", dot, delegate(object r) { result = r; });
 			if (!(result is int) || (int)result != MapLevelStartNormalView.MR_PLAY)
