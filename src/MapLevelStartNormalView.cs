@@ -36,6 +36,7 @@ public class MapLevelStartNormalView : View
         this.playButton.SetActiveRecursively(isUnlocked);
 
 		this.Leaderboard.GetInstance<LevelScoreList>().Initialize(mapLevel.id);
+		this.GetComponentInChildren<BoostButtonsRow>().Initialize(this.mapLevel, null);
 	}
 	
 	private bool IsSelectedCharacterPlayable()
