@@ -10,6 +10,7 @@ public class MapMenu : MonoBehaviour
 	public static MapMenu Instance { get; private set; }
 
 	public UIScrollableHorizontalPanelBase panel;
+	public MapAvatar avatar;
 
 	private bool levelFlowRunning;
 
@@ -28,6 +29,7 @@ public class MapMenu : MonoBehaviour
 		gameObject.SetActiveRecursively(true);
 		Director.MOCKUP_numberOfTimesVisitedMenu++;
 		MenuOverlayUpdated();
+		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MenuBackground", MenuBackground.BackgroundType.Menu));
 		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MainMenuView"));
 	}
 
@@ -51,6 +53,7 @@ public class MapMenu : MonoBehaviour
 			if (dot != null)
 				dot.UpdateUI();
 		}
+		avatar.UpdateMe();
 	}
 
 	MapLevelDot FindDot(int levelId)
