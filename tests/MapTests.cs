@@ -180,4 +180,89 @@ public class MapTests
 		Assert.IsType<MapLevelStartNormalView>(Director.ViewManager.TopView);
 		Assert.Equal("skin_mo", Director.UserSettingsManager.SkinAccessoryItemID);
 	}
+
+	[Fact]
+	public void BoostsAreBoughtOnceWithTheirCurrencyAndCarriedIntoTheLevel()
+	{
+		Saved("\"Coins\": 350, \"Diamonds\": 2");
+		string output = TestWorld.Run("frames", "200", "tap", "1", "frames", "20", "tap", "ButtonBoostInfo", "frames", "10", "tap", "ButtonClose", "frames", "10",
+			"tap", "BoostButton@Extra", "frames", "10", "tap", "BoostButton@Extra", "frames", "10", "tap", "BoostButton@Help", "frames", "10", "tap", "ButtonBack", "frames", "10",
+			"tap", "ButtonPlay", "frames", "90");
+		Assert.Contains("BoostsInfoView: Title=\"Boosts\", Title=\"Extra Time\", Description=\"Start the level with extra time on the clock.\", Title=\"Help Trail\"", output);
+		Assert.Contains("MapLevelStartNormalView: Title=\"Level 1\", Objective=\"Climb 40 m\", Label=\"Play\", Title=\"Extra Time\", Price=\"300\", Selected=\"Selected\", Title=\"Help Trail\", Price=\"3\"\n", output.Replace("\r", ""));
+		Assert.Contains("view opened: ShopView", output); // 3 diamonds for the help trail, 2 saved
+		Assert.Equal(50, Director.UserSettingsManager.Coins);
+		Assert.Equal(2, Director.UserSettingsManager.Diamonds);
+		Assert.Equal(new BoostType[] { BoostType.ExtraTime }, Game.Instance.ActiveBoosts);
+		Assert.Equal(15f, Game.Instance.ActiveMapLevelSession.FreezeTimeLeft);
+
+		Saved("");
+		output = TestWorld.Run("frames", "200", "tap", "1", "frames", "20", "tap", "ButtonBack", "frames", "20", "tap", "2", "frames", "20", "tap", "ButtonBoostInfo", "frames", "10");
+		Assert.Contains("MapLevelStartNormalView: Title=\"Level 2\", Objective=\"Collect 25 stars\", Title=\"Extra Time\", Price=\"300\"\n", output.Replace("\r", ""));
+		BoostInfoView info = Find<BoostInfoView>();
+		Assert.True(info.cells[0].gameObject.activeSelf);
+		Assert.False(info.cells[1].gameObject.activeSelf || info.cells[2].gameObject.activeSelf);
+		Assert.False(Find<BoostButtonsRow>().boostButtons[2].gameObject.activeSelf); // no video to watch for a free boost
+	}
+
+	[Fact]
+	public void TheMapScrollsBetweenItsPagesLoadingOnlyTheShownOnes()
+	{
+		TestWorld.Fresh();
+		TestWorld.Boot();
+		MapSegment[] pages = MapMenu.Instance.GetComponentsInChildren<MapSegment>(true);
+		Assert.Equal(2.4f, MapMenu.Instance.GetComponentInChildren<Camera>().orthographicSize, 3);
+		Assert.True(pages[0].gameObject.activeSelf);
+		Assert.False(pages[1].gameObject.activeSelf);
+		Assert.NotNull(pages[0].textureQuad.renderer.material.mainTexture);
+
+		MapMenu.Instance.panel.Speed = new Vector2(-0.4f, 0f); // a fling to the left
+		TestWorld.Frames(120);
+		Assert.False(pages[0].gameObject.activeSelf);
+		Assert.True(pages[1].gameObject.activeSelf);
+		Assert.Null(pages[0].textureQuad.renderer.material);
+		Assert.Equal(-3.2f - 1.6f, MapMenu.Instance.panel.ScrollRoot.localPosition.x, 1); // held at the right end
+		Assert.True(Find<MapLevelDotMainQuest>().transform.position.x < MapMenu.Instance.transform.position.x - 1.6f); // the dots went along
+
+		MapMenu.Instance.panel.SetScroll(Vector2.zero);
+		Assert.True(pages[0].gameObject.activeSelf);
+		Assert.False(pages[1].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void MenuChromeFollowsTheTopViewAndTheTopBarShowsTheCounts()
+	{
+		Saved("\"Lives\": 3");
+		TestWorld.Run("frames", "200");
+		MenuBackground chrome = Find<MenuBackground>();
+		MenuBackgroundTopBar bar = Find<MenuBackgroundTopBar>();
+		Assert.True(chrome.topBar.gameObject.activeSelf);
+		Assert.False(bar.LivesButton.activeSelf); // no bars over the main menu
+		Assert.Equal("3", bar.GetComponent<CurrencyAndLevelBar>().labelLives.text);
+		Assert.False(Find<MapAvatar>().portrait.progress.activeSelf); // not signed in: no portrait loads
+
+		UITap.TapNamed("ShopButton");
+		TestWorld.Frames(20);
+		Assert.True(bar.LivesButton.activeSelf);
+		Assert.Equal(1f, chrome.blurredBackground.color.a);
+		UITap.TapNamed("LivesButton");
+		TestWorld.Frames(20);
+		Assert.IsType<NoLivesLeftView>(Director.ViewManager.TopView);
+		UITap.TapNamed("LivesButton");
+		TestWorld.Frames(20);
+		Assert.Single(Object.FindObjectsOfType(typeof(NoLivesLeftView)));
+
+		UITap.TapNamed("ButtonClose");
+		UITap.TapNamed("ButtonBack");
+		UITap.TapNamed("1");
+		TestWorld.Frames(20);
+		UITap.TapNamed("ButtonPlay");
+		TestWorld.Frames(60);
+		Assert.Null(Find<MenuBackground>());
+		MenuBackgroundInGame inGame = Find<MenuBackgroundInGame>();
+		Assert.False(inGame.IsVisible);
+		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/ChallengesView"));
+		TestWorld.Frames(10);
+		Assert.True(inGame.IsVisible);
+	}
 }
