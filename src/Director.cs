@@ -187,6 +187,7 @@ public class Director : MonoBehaviour
 	public void GameToGame(Action started)
 	{
 		Game.Instance.RestartGame();
+		Player.Instance.BeginPlaying();
 		if (started != null)
 			started();
 	}
