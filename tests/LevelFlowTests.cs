@@ -66,6 +66,7 @@ public class LevelFlowTests
 	public void AFinishedLevelSavesItsStarsAndItsResultLeadsToRetryNextOrHome()
 	{
 		TestWorld.Fresh();
+		Random.seed = 1;
 		string output = TestWorld.Run("frames", "200", "tap", "1", "frames", "20", "tap", "ButtonPlay", "tilt", "0.3", "until", "MapLevelResultView", "frames", "90",
 			"tap", "ButtonRetry", "frames", "20", "until", "MapLevelResultView", "frames", "90", "tap", "ButtonNext", "frames", "20", "tap", "ButtonBack", "frames", "20",
 			"tap", "1", "frames", "20", "tap", "ButtonPlay", "until", "MapLevelResultView", "frames", "90", "tap", "ButtonClaim", "frames", "30");
@@ -103,6 +104,7 @@ public class LevelFlowTests
 	public void RestartingPlaysTheLevelAgainFromTheStartInTheSameSession()
 	{
 		TestWorld.Fresh();
+		Random.seed = 1;
 		TestWorld.Run("frames", "200", "tap", "1", "frames", "20", "tap", "ButtonPlay", "tilt", "0.3", "frames", "200");
 		MapLevelSession session = Game.Instance.ActiveMapLevelSession;
 		Assert.True(Player.Instance.BestHeight > 10);
@@ -120,6 +122,7 @@ public class LevelFlowTests
 	public void SharingTheResultTriesEachServiceAndHandsBackWhatWasShared()
 	{
 		TestWorld.Fresh();
+		Random.seed = 1;
 		string output = TestWorld.Run("frames", "200", "tap", "1", "frames", "20", "tap", "ButtonPlay", "tilt", "0.3", "until", "MapLevelResultView", "frames", "90",
 			"tap", "ButtonShare", "frames", "20", "tap", "Facebook", "frames", "20", "tap", "OkButton", "frames", "20", "tap", "OkButton", "frames", "20",
 			"tap", "Twitter", "frames", "10", "tap", "GooglePlus", "frames", "10", "tap", "Everyplay", "frames", "30", "tap", "ButtonClose", "frames", "20");
