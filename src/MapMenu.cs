@@ -9,6 +9,9 @@ public class MapMenu : MonoBehaviour
 {
 	public static MapMenu Instance { get; private set; }
 
+	public UIScrollableHorizontalPanelBase panel;
+	public MapAvatar avatar;
+
 	private bool levelFlowRunning;
 
 	void Awake()
@@ -16,11 +19,17 @@ public class MapMenu : MonoBehaviour
 		Instance = this;
 	}
 
+	void Start()
+	{
+		panel.MoveChildrenToScrollRoot();
+	}
+
 	public void Show()
 	{
 		gameObject.SetActiveRecursively(true);
 		Director.MOCKUP_numberOfTimesVisitedMenu++;
 		MenuOverlayUpdated();
+		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MenuBackground", MenuBackground.BackgroundType.Menu));
 		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MainMenuView"));
 	}
 
@@ -44,6 +53,7 @@ public class MapMenu : MonoBehaviour
 			if (dot != null)
 				dot.UpdateUI();
 		}
+		avatar.UpdateMe();
 	}
 
 	MapLevelDot FindDot(int levelId)
@@ -64,13 +74,29 @@ public class MapMenu : MonoBehaviour
 		FiberCtrl.Pool.Run(LevelFlow(e.sender.GetComponent<Instantiator>().GetInstance<MapLevelDot>()));
 	}
 
+	// Side-quest and rescue dots are played only with the stars they ask for.
+	static bool IsPlayable(MapLevelDot dot)
+	{
+		MapLevelDotRescueGate rescue = dot as MapLevelDotRescueGate;
+		MapLevelDotSideQuest side = dot as MapLevelDotSideQuest;
+		return (rescue == null || rescue.IsPlayable()) && (side == null || side.IsPlayable());
+	}
+
+	// An unlocked gate shows its keys; it opens with 3.
+	void GateClicked(UIEvent e)
+	{
+		MapGate gate = e.sender.transform.parent.GetComponent<Instantiator>().GetInstance<MapGate>();
+		if (gate.GetIsUnlocked() && !gate.GetIsComplete())
+			FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("MapGateInfoView", gate.NumKeys));
+	}
+
 	// Start view -> play -> result, until the player goes back to the map.
 	IEnumerator LevelFlow(MapLevelDot dot)
 	{
 		levelFlowRunning = true;
 		bool played = false;
 		object result = null;
-		while (dot != null)
+		while (dot != null && IsPlayable(dot))
 		{
 			yield return Director.ViewManager.ShowModalOverlayCr("UI/MapLevelStartNormalView", dot, delegate(object r) { result = r; });
 			if (!(result is int) || (int)result != MapLevelStartNormalView.MR_PLAY)
@@ -87,14 +113,18 @@ public class MapMenu : MonoBehaviour
 				yield return Director.ViewManager.FadeOutVignetteCr();
 				while (Game.Instance.ActiveMapLevelSession != null)
 					yield return null;
+				if (!Game.Instance.LastMapLevelSession.IsMissionComplete)
+					Director.UserSettingsManager.Lives--;
 
 				gameObject.SetActiveRecursively(true);
 				MenuOverlayUpdated();
 				yield return Director.ViewManager.ShowModalOverlayCr("UI/MapLevelResultView", null, delegate(object r) { result = r; });
 			}
-			while (result is int && (int)result == MapLevelResultView.MR_RETRY);
+			while (result is int && (int)result == MapLevelResultView.MR_RETRY && Director.UserSettingsManager.Lives > 0);
 
-			if (result is OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
+			if (result is int && (int)result == MapLevelResultView.MR_RETRY)
+				dot = FindDot(level.id); // no lives left: the start view tells so
+			else if (result is OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
 				yield return Director.ViewManager.ShowModalOverlayCr("UI/UnlockOutfitView", ((OutfitPreset)result).ID);
 			else if (result is int && (int)result == MapLevelResultView.MR_NEXT)
 				dot = FindDot(level.id + 1);
