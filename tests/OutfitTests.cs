@@ -185,7 +185,10 @@ public class OutfitTests
 	{
 		TestWorld.Fresh();
 		foreach (string level in new[] { "1", "2", "3" })
+		{
 			PlayerPrefs.SetInt("MapLevel." + level + ".missionComplete", 1);
+			PlayerPrefs.SetInt("MapLevel." + level + ".stars", 1);
+		}
 		string output;
 		using (MysteryBoxTests.ErrorLog errors = new MysteryBoxTests.ErrorLog())
 		{
