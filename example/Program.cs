@@ -21,6 +21,7 @@ public static class Program
 	static string lastProgress = "";
 	static string lastHud = "";
 	static string lastMap = "";
+	static string lastGuide = "";
 	static LoadingBar[] loadingBars;
 
 	public static int Main(string[] args)
@@ -81,6 +82,7 @@ public static class Program
 	{
 		shownViews.Clear();
 		lastTopText = lastProgress = lastHud = lastMap = "";
+		lastGuide = "";
 		GameObject root = new GameObject("LoadingController");
 		LoadingController loading = root.AddComponent<LoadingController>();
 		loading.storyLoad = Child(root, "storyLoad");
@@ -163,6 +165,7 @@ public static class Program
 		ReportTopView();
 		ReportMap();
 		ReportPlay();
+		ReportGuide();
 	}
 
 	static void ReportLoading()
@@ -271,5 +274,17 @@ public static class Program
 				+ ", coins " + Director.UserSettingsManager.Coins);
 			lastHud = "";
 		}
+	}
+
+	// The HUD's guiding overlay (the tutorial's goal and progress), while it shows.
+	static void ReportGuide()
+	{
+		if (Game.Instance == null || Game.Instance.gameHUD == null)
+			return;
+		GuidingOverlay guide = Game.Instance.gameHUD.guidingOverlay;
+		string line = guide.gameObject.activeInHierarchy ? "guide: " + guide.goalText.text + " " + guide.progressText.text : "";
+		if (line != lastGuide && line != "")
+			Console.WriteLine(line);
+		lastGuide = line;
 	}
 }

@@ -142,11 +142,53 @@ public class Director : MonoBehaviour
 		lastRealTime = Time.realtimeSinceStartup;
 	}
 
-	// The loading screen is done: it goes, and the map shows with the main menu.
+	// The loading screen is done: it goes, and the map shows with the main menu; until the tutorial has
+	// been seen, the first play comes before the map.
 	public void GameLoaded(GameObject loadingObject, bool initialLaunch = false)
 	{
 		Destroy(loadingObject);
+		if (!Persistence.HasSeenTutorial)
+			FiberCtrl.Pool.Run(FirstPlayCr(initialLaunch));
+		else
+			MapMenu.Instance.Show();
+	}
+
+	// The story comic (at the first launch), the tutorial comic strip, then the first level played from
+	// the tutorial module with the Tutorial guiding it; the tutorial hands over to the level (GameToGame).
+	IEnumerator FirstPlayCr(bool initialLaunch)
+	{
+		if (initialLaunch)
+			yield return ViewManager.ShowModalOverlayCr("UI/ComicView");
+		yield return ViewManager.ShowModalOverlayCr("UI/TutorialComicStrip");
+		GameEssientials.ModuleController.overrideRankAndIndexProvider = new TutorialModuleProvider();
+		yield return Game.Instance.StartGame(MapLevelDatabase.levels[0]);
+		yield return ViewManager.FadeOutVignetteCr();
+		Tutorial tutorial = new GameObject("Tutorial").AddComponent<Tutorial>();
+		GameEventManager.Instance.OnGameEvent += tutorial.HandleGameEvent;
+		while (!tutorial.Done && Game.Instance.ActiveMapLevelSession != null)
+			yield return null;
+		GameEventManager.Instance.OnGameEvent -= tutorial.HandleGameEvent;
+		tutorial.CleanUp();
+		while (Game.Instance.ActiveMapLevelSession != null)
+			yield return null;
 		MapMenu.Instance.Show();
+	}
+
+	// The tutorial module first (ModuleController's override), then the level's own modules.
+	class TutorialModuleProvider : ModuleController.IRankAndIndexProvider
+	{
+		bool given;
+
+		public bool HasMore()
+		{
+			return !given;
+		}
+
+		public ModuleController.RankAndIndex GetNext()
+		{
+			given = true;
+			return Tutorial.GetStartTutorialModule();
+		}
 	}
 
 	public void ShowDeveloperMenu()
@@ -183,21 +225,25 @@ public class Director : MonoBehaviour
 		}
 	}
 
-	// From one game straight into the next (the tutorial hands over to the game this way).
+	// From one game straight into the next (the tutorial hands over to the game this way): the game ends
+	// and its level starts again.
 	public void GameToGame(Action started)
 	{
-		Game.Instance.RestartGame();
+		FiberCtrl.Pool.Run(GameToGameCr(started));
+	}
+
+	IEnumerator GameToGameCr(Action started)
+	{
+		MapLevel level = Game.Instance.ActiveMapLevelSession.Level;
+		Game.Instance.EndGame();
+		yield return Game.Instance.StartGame(level);
+		yield return ViewManager.FadeOutVignetteCr();
 		if (started != null)
 			started();
 	}
 
 	public void ShowUINotificationSlideIn(string title, string text, string spriteName)
 	{
-		if (Resources.Load("UI/UINotifyView") == null)
-		{
-			Debug.Log("Notification: " + title + ": " + text);
-			return;
-		}
 		UINotifyView view = (UINotifyView)View.Load("UI/UINotifyView", ViewManager);
 		view.label.text = title;
 		view.subtitle.text = text;
@@ -207,11 +253,6 @@ public class Director : MonoBehaviour
 
 	public void ShowNotificationSlideIn(string title, string text, Texture2D icon)
 	{
-		if (Resources.Load("UI/MissionNotifyView") == null)
-		{
-			Debug.Log("Notification: " + title + ": " + text);
-			return;
-		}
 		MissionNotifyView view = (MissionNotifyView)View.Load("UI/MissionNotifyView", ViewManager);
 		view.label.text = title;
 		view.subtitle.text = text;

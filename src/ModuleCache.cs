@@ -281,6 +281,7 @@ public class ModuleCache : MonoBehaviour {
             LoadModuleGroupAtRank(data.moduleGroupsByRank[i], i, loadTime);
             yield return null; // Give the app next gen a chance to do its thing. Experiment with different loading handovers.
         }
+        LoadModuleGroupAtRank(data.tutorialModules, TUTORIAL_MODULE_RANK, loadTime);
 
         LoadCliffs();
     }

@@ -110,7 +110,7 @@ public class Tutorial : MonoBehaviour
         int coinsCollected = 0;
         OnGameEvent = gameEvent =>
         {
-            if(gameEvent.type == GameEventType.Tiki)
+            if(gameEvent.type == GameEventType.StarCollected)
             {
                 coinsCollected += gameEvent.amount;
                 GameEssientials.GameHUD.guidingOverlay.progressText.text =

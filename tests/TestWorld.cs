@@ -13,6 +13,15 @@ static class TestWorld
 	{
 		Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".json");
 		File.Delete(Engine.PlayerPrefsPath);
+		// the tutorial seen, so that the game opens on the map (FirstLaunch() starts with no prefs at all)
+		File.WriteAllText(Engine.PlayerPrefsPath, "{\"int\": {\"HasSeenTutorial\": 1}}");
+		Restart();
+	}
+
+	public static void FirstLaunch()
+	{
+		Fresh();
+		File.Delete(Engine.PlayerPrefsPath);
 		Restart();
 	}
 
