@@ -1,0 +1,88 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class DailyChallengeTests
+{
+	static int WordLength()
+	{
+		TestWorld.Fresh();
+		TestWorld.Boot();
+		return Director.DailyChallengeManager.WordOfTheDay.Length;
+	}
+
+	// A fresh player with level 2 open and this daily challenge state saved.
+	static void Saved(string state)
+	{
+		TestWorld.Fresh();
+		PlayerPrefs.SetInt("MapLevel.1.missionComplete", 1);
+		PlayerPrefs.SetString("DailyChallengeState", state);
+	}
+
+	static string Day(DateTime day)
+	{
+		return day.ToString("o");
+	}
+
+	[Fact]
+	public void TheLastLetterOfTheWordCollectedInLevel2CompletesTheDayWithCoinsAndASlideIn()
+	{
+		int length = WordLength();
+		Saved("{\"LettersCollected\": " + (length - 1) + "}");
+		string output = TestWorld.Run("frames", "200", "tap", "2", "frames", "30", "tap", "ButtonPlay", "tilt", "0.5", "until", "MapLevelResultView");
+		Assert.Contains("view opened: HUDDailyLetter", output);
+		Assert.Contains("MissionNotifyView: Title=\"Daily Challenge\", Text=\"500 coins\"", output);
+		Assert.Contains("view closed: MissionNotifyView", output);
+		DailyChallengeManager daily = Director.DailyChallengeManager;
+		Assert.True(daily.TodayIsCompleted);
+		Assert.True(daily.AnythingToClaim);
+		Assert.Equal(length, daily.LettersCollected);
+		Assert.True(Director.UserSettingsManager.Coins >= 1000);
+	}
+
+	[Fact]
+	public void TheFifthDayGivesASuperBoxNoticeAndAFinishedDayTakesNoMoreLetters()
+	{
+		int length = WordLength();
+		Saved("{\"LastDailyChallengeCompleted\": \"" + Day(DateTime.UtcNow.Date.AddHours(-1)) + "\", \"NumDailyChallengesCompleted\": 4}");
+		TestWorld.Boot();
+		DailyChallengeManager daily = Director.DailyChallengeManager;
+		Assert.False(daily.TodayIsCompleted);
+		Assert.Equal(DailyChallengeManager.PrizeType.MysteryBox, daily.GetPrizeForToday().prizeType);
+		int coins = Director.UserSettingsManager.Coins;
+		for (int i = 0; i <= length; i++)
+			GameEventManager.Instance.FireGameEvent(GameEventType.DailyLetterCollected);
+		TestWorld.Frames(2);
+		MissionNotifyView notify = (MissionNotifyView)Director.ViewManager.TopView;
+		Assert.Equal("Super Mystery Box!", notify.subtitle.text);
+		Assert.True(notify.icon.gameObject.activeSelf);
+		Assert.Equal(coins, Director.UserSettingsManager.Coins);
+		Assert.Equal(length, daily.LettersCollected);
+		Assert.Equal(4, daily.CurrentDayIndex);
+		TestWorld.Frames(70);
+		Assert.True(notify == null);
+
+		// the day is saved when the ball dies; claimed, the letters start again tomorrow
+		GameEventManager.Instance.FireGameEvent(GameEventType.PlayerDied);
+		string saved = PlayerPrefs.GetString("DailyChallengeState");
+		Assert.Contains("\"NumDailyChallengesCompleted\":5", saved);
+		Assert.Contains("\"LettersCollected\":0", saved);
+		daily.MarkAsClaimed();
+		Assert.False(daily.AnythingToClaim);
+		Assert.Equal(length, daily.LettersCollected);
+	}
+
+	[Fact]
+	public void ADayMissedStartsTheWordAndTheRunOfDaysAgain()
+	{
+		Saved("{\"LettersCollected\": 2, \"LastDailyChallengeCompleted\": \"" + Day(DateTime.UtcNow.AddDays(-3)) + "\", \"NumDailyChallengesCompleted\": 3}");
+		TestWorld.Boot();
+		DailyChallengeManager daily = Director.DailyChallengeManager;
+		Assert.Equal(0, daily.LettersCollected);
+		Assert.Equal(0, daily.CurrentDayIndex);
+		Assert.Equal(500, daily.GetPrizeForToday().amount);
+		Assert.Equal(daily.WordOfTheDay.Substring(0, 1), daily.LetterToCollect);
+		Assert.Equal(1500, daily.GetPrizeForTheDay(3).amount);
+		Assert.Equal(DailyChallengeManager.PrizeType.MysteryBox, daily.GetPrizeForTheDay(9).prizeType);
+	}
+}
