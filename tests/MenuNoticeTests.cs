@@ -3,7 +3,7 @@ using System.Diagnostics;
 using StandIn;
 using Xunit;
 
-public class BadgeTests
+public class MenuNoticeTests
 {
 	[Fact]
 	public void TheEndOfTheVideoWaitBadgesTheShopButtonUntilTheShopOpensOnSpecialsAndCloses()
@@ -58,5 +58,21 @@ public class BadgeTests
 		Assert.True(menu.badgeForInbox.gameObject.activeSelf);
 		Director.BadgeManager.SetBadge(BadgeManager.INBOX_MESSAGES_BADGE, 0);
 		Assert.False(menu.badgeForInbox.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheChallengesViewClearsTheMissionsNoticeAndClosesBackToTheMenu()
+	{
+		TestWorld.Fresh();
+		Persistence.MissionsButtonNotificationStatus = Persistence.NotificationStatus.New;
+		string output = TestWorld.Run("frames", "200", "tap", "MissionsButton", "frames", "10");
+		Assert.Contains("ChallengesView: Title=\"Challenges\"", output);
+		MissionsView missions = (MissionsView)Director.ViewManager.TopView;
+		Assert.False(missions.backButton.gameObject.activeSelf);
+		Assert.False(missions.nextButton.gameObject.activeSelf);
+		Assert.Equal(Persistence.NotificationStatus.None, Persistence.MissionsButtonNotificationStatus);
+		Assert.True(UITap.TapNamed("ButtonClose"));
+		TestWorld.Frames(10);
+		Assert.IsType<MainMenuView>(Director.ViewManager.TopView);
 	}
 }
