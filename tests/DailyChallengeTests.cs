@@ -85,4 +85,28 @@ public class DailyChallengeTests
 		Assert.Equal(1500, daily.GetPrizeForTheDay(3).amount);
 		Assert.Equal(DailyChallengeManager.PrizeType.MysteryBox, daily.GetPrizeForTheDay(9).prizeType);
 	}
+
+	[Fact]
+	public void SlideInsShowTheirTextAndIconForAWhileAndHideAMissingIcon()
+	{
+		TestWorld.Fresh();
+		TestWorld.Boot();
+		Director.Instance.ShowUINotificationSlideIn("Thanks for watching!", "100 coins added", "shop_item_DoubleStars");
+		TestWorld.Frames(2);
+		UINotifyView shown = (UINotifyView)Director.ViewManager.TopView;
+		Assert.Equal("100 coins added", shown.subtitle.text);
+		Assert.Equal("shop_item_DoubleStars", shown.icon.spriteName);
+		Assert.True(shown.icon.gameObject.activeSelf);
+		TestWorld.Frames(80);
+		Assert.True(shown != null);
+		TestWorld.Frames(20);
+		Assert.True(shown == null);
+
+		Director.Instance.ShowUINotificationSlideIn("Title", "Text", "");
+		Director.Instance.ShowNotificationSlideIn("Daily Challenge", "500 coins", null);
+		TestWorld.Frames(2);
+		MissionNotifyView mission = (MissionNotifyView)Director.ViewManager.TopView;
+		Assert.False(mission.icon.gameObject.activeSelf);
+		Assert.False(((UINotifyView)UnityEngine.Object.FindObjectOfType(typeof(UINotifyView))).icon.gameObject.activeSelf);
+	}
 }
