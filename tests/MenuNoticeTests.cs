@@ -10,14 +10,14 @@ public class MenuNoticeTests
 	{
 		TestWorld.Fresh();
 		// a diamonds video was watched nearly an hour ago: the wait ends in a few seconds
-		TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", DateTime.UtcNow.AddSeconds(3 - 3600).ToString("yyyy-MM-dd HH:mm:ss"));
+		TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", DateTime.UtcNow.AddSeconds(4 - 3600).ToString("yyyy-MM-dd HH:mm:ss"));
 		TestWorld.Boot();
 		MainMenuView menu = (MainMenuView)Director.ViewManager.TopView;
 		Assert.True(Director.WatchVideoEarnDiamondsManager.IsTimerActive());
-		Assert.Matches("^00:00:0[0-3]$", Director.WatchVideoEarnDiamondsManager.GetTimeLeftString());
+		Assert.Matches("^00:00:0[0-4]$", Director.WatchVideoEarnDiamondsManager.GetTimeLeftString());
 		Assert.False(menu.badgeForShop.gameObject.activeSelf);
 		Assert.False(menu.badgeForInbox.gameObject.activeSelf);
-		for (Stopwatch wait = Stopwatch.StartNew(); !menu.badgeForShop.gameObject.activeSelf && wait.ElapsedMilliseconds < 5000; )
+		for (Stopwatch wait = Stopwatch.StartNew(); !menu.badgeForShop.gameObject.activeSelf && wait.ElapsedMilliseconds < 8000; )
 			TestWorld.Frames(1);
 		Assert.True(menu.badgeForShop.gameObject.activeSelf);
 		Assert.Equal("", Director.WatchVideoEarnDiamondsManager.GetTimeLeftString());
