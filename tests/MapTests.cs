@@ -11,7 +11,7 @@ public class MapTests
 	internal static void Saved(string ints)
 	{
 		TestWorld.Fresh();
-		File.WriteAllText(Engine.PlayerPrefsPath, "{\"int\": {\"InitialLaunch\": 0" + (ints.Length > 0 ? ", " : "") + ints + "}}");
+		File.WriteAllText(Engine.PlayerPrefsPath, "{\"int\": {\"InitialLaunch\": 0, \"HasSeenTutorial\": 1" + (ints.Length > 0 ? ", " : "") + ints + "}}");
 	}
 
 	// Levels 1..last complete with this many stars each (1-5 are main, rescue and side levels; 3-1 is 3001).
