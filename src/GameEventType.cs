@@ -74,7 +74,6 @@ public enum GameEventType
 	LeveledUpAirhead,	// targetdata1 = new airhead level 	# triggered when Mo levels up
 	AccumulatedHeight,	// targetdata1 = total height		# triggered with every heightgive, so meaning, every time you fly in an airhead.
 	DailyLoginBonus,		// Inbox bonus! :-D
-	Tiki,
 	None,
 	Invalid = 9999
 }
