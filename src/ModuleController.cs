@@ -56,6 +56,7 @@ public class ModuleController : MonoBehaviour
 
 		moduleCache = Director.ModuleCache;
 		moduleCache.DespawnAllModules();
+		Director.GameElementCache.DespawnAllGameElements();
 		moduleCache.OnWillSpawn = OnCacheWillSpawn;
 
 		defaultRankAndIndexProvider = new RankAndIndexProviderDefault(Game.Instance.ActiveMapLevelSession.Level);
@@ -164,7 +165,7 @@ public class ModuleController : MonoBehaviour
 	void NextModuleAsync()
 	{
 		SerializedModule currentModule = moduleCache.CurrentModuleInfo.module;
-		Vector3 newPos = currentModule.Position + new Vector3(0f, currentModule.height);
+		Vector3 newPos = moduleCache.CurrentModuleInfo.modulePos + new Vector3(0f, currentModule.height);
 
 		// This is really stupid, just assume we're not perf critical here
 		float tempTopOffset;
