@@ -81,6 +81,8 @@ public static class Program
 	{
 		shownViews.Clear();
 		lastTopText = lastProgress = lastHud = lastMap = "";
+		GameEventManager.Instance.OnGameEvent -= ReportEvent;
+		GameEventManager.Instance.OnGameEvent += ReportEvent;
 		GameObject root = new GameObject("LoadingController");
 		LoadingController loading = root.AddComponent<LoadingController>();
 		loading.storyLoad = Child(root, "storyLoad");
@@ -257,6 +259,8 @@ public static class Program
 				+ ", mission " + session.MissionProgressString
 				+ (session.IsTimerAvailable ? ", time left " + Mathf.CeilToInt(session.TimeLeft) + "s" : "")
 				+ (Player.Instance.IsDead ? ", ball down" : "");
+			if (Engine.FindActive("DangerIndicator(Clone)").Length > 0)
+				hud += ", danger above";
 			if (hud != lastHud && Time.frameCount % 15 == 0)
 			{
 				Console.WriteLine(hud);
@@ -271,5 +275,24 @@ public static class Program
 				+ ", coins " + Director.UserSettingsManager.Coins);
 			lastHud = "";
 		}
+	}
+
+	// What happens in play that a player sees but the HUD does not count: a tiki smacked, a key, a feather, a power-up...
+	static void ReportEvent(GameEvent e)
+	{
+		if (Game.Instance == null || Game.Instance.ActiveMapLevelSession == null)
+			return;
+		switch (e.type)
+		{
+		case GameEventType.HeightIncreased:
+		case GameEventType.ScoreIncreased:
+		case GameEventType.SecondsPlayed:
+		case GameEventType.StarCollected:
+		case GameEventType.LandOnPlatform:
+		case GameEventType.StarStreakEnded:
+		case GameEventType.ButtonClicked:
+			return;
+		}
+		Console.WriteLine("event: " + e.type);
 	}
 }

@@ -62,6 +62,9 @@ public class PrefabCache
 		if (label == null)
 			label = go.AddComponent<UILabel>();
 		label.text = text;
+		HUDMainObjectiveWorldNode node = go.GetComponent<HUDMainObjectiveWorldNode>();
+		if (node != null)
+			node.Initialize(text);
 	}
 
 	// The effect stays until it is despawned.
