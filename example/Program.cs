@@ -293,6 +293,6 @@ public static class Program
 		case GameEventType.ButtonClicked:
 			return;
 		}
-		Console.WriteLine("event: " + e.type);
+		Console.WriteLine("event: " + e.type + (e.type == GameEventType.PlayerDied ? " (" + Player.Instance.SessionData.endReason + ")" : ""));
 	}
 }
