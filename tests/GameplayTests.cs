@@ -46,7 +46,6 @@ static class Levels
 	{
 		TestWorld.Fresh();
 		UnityEngine.Random.seed = 1;
-		Engine.Acceleration = Vector3.zero;
 		Events.Clear();
 		GameEventManager.Instance.OnGameEvent += delegate(GameEvent e) { Events.Add(e.type); };
 	}
