@@ -67,6 +67,9 @@ public class Director : MonoBehaviour
 
 		Director director = new GameObject("Director").AddComponent<Director>();
 		ViewManager = director.CreateChild<ViewManager>("ViewManager");
+		UICamera uiCamera = director.CreateChild<UICamera>("UICamera");
+		uiCamera.transform.position = new Vector3(0f, 0f, -10f);
+		uiCamera.gameObject.AddComponent<Camera>().orthographic = true;
 		NGUILocalizationProvider.Init();
 		ConfigurationManager = new ConfigurationManager();
 		MapLevelDatabase = Resources.Load("MapLevelDatabase") as MapLevelDatabase;

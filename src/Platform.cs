@@ -43,7 +43,7 @@ public class Platform : GameElementTraits
         }
     }
 
-    void OnSpawn ()
+    void OnSpawned ()
     {
         if (gfxRoot != null)
         {

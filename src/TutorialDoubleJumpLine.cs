@@ -25,7 +25,7 @@ public class TutorialDoubleJumpLine : GameElementTraits
         logic = new Fibers.Fiber(Logic());
     }
 
-    private void OnDespawn()
+    private void OnDespawned()
     {
         if (mesh != null)
         {

@@ -12,7 +12,7 @@ public class TutorialShowFingerHelper : GameElementTraits
         logic = new Fibers.Fiber(Logic());
     }
     
-    private void OnDespawn()
+    private void OnDespawned()
     {
         if (logic != null)
         {

@@ -251,10 +251,10 @@ public class GameplayTests
 	[Fact]
 	public void AButterflyFliesOffFromTheBallButCanBeCaught()
 	{
-		Levels.Play("frames 200 tap 1 frames 30 tap ButtonPlay tilt 0.3 frames 300");
-		Butterfly butterfly = Levels.Find<Butterfly>();
-		for (int i = 0; i < 150 && !butterfly.movingFromPlayer; i++)
-			TestWorld.Frames(1);
+		Levels.Play("frames 200 tap 1 frames 30 tap ButtonPlay frames 90");
+		Butterfly butterfly = Director.GameElementCache.Spawn(GameElementSettings.Id.Butterfly, Player.Instance.transform.position + new Vector3(4f, 0f, 0f))
+			.GetComponentInChildren<Butterfly>();
+		TestWorld.Frames(1);
 		Assert.True(butterfly.movingFromPlayer);
 		Levels.Touch(butterfly.collider);
 		Assert.Contains(GameEventType.Butterfly, Levels.Events);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StandIn;
 using UnityEngine;
@@ -212,34 +211,18 @@ public class OutfitTests
 	}
 
 	[Fact]
-	public void TheCharacterIsPokedByAQuickTapAndStrokedByAHeldTouch()
+	public void TheMainMenuCharacterIsPokedByAQuickTapAndStrokedByAHeldTouch()
 	{
 		TestWorld.Fresh();
-		TestWorld.Boot();
-		GameObject cam = new GameObject("UICamera");
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		cam.AddComponent<Camera>();
-		cam.AddComponent<UICamera>();
-		GameObject go = new GameObject("Character");
-		go.AddComponent<BoxCollider>();
-		Character character = go.AddComponent<Character>();
-		character.anim = go.AddComponent<Animation>();
-		AnimationClip[] clips = new AnimationClip[5];
-		string[] names = { "Poke1", "Poke2", "StrokeStart", "StrokeCycle2", "StrokeStop" };
-		for (int i = 0; i < clips.Length; i++)
-			clips[i] = new AnimationClip() { name = names[i], length = 5f };
-		typeof(Animation).GetField("clips", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(character.anim, clips);
-		CharacterInteractor interactor = go.AddComponent<CharacterInteractor>();
-		TestWorld.Frames(1);
-
-		UITap.Tap(go); // no character yet: ignored
-		Assert.False(character.anim.isPlaying);
-		interactor.character = character;
-		UITap.Tap(go);
+		string output = TestWorld.Run("frames", "200", "tap", "Ball", "frames", "1");
+		Assert.Contains("> tap Ball", output);
+		Character character = ((MainMenuView)Director.ViewManager.TopView).Ball;
 		Assert.True(character.anim.IsPlaying("Poke2"));
 
+		GameObject go = character.gameObject;
+		CharacterInteractor interactor = go.GetComponent<CharacterInteractor>();
 		UITap.Tap(go); // sets the touch NGUI would hand on
-		UICamera.currentTouch = new UICamera.MouseOrTouch() { pos = cam.GetComponent<Camera>().WorldToScreenPoint(go.transform.position) };
+		UICamera.currentTouch = new UICamera.MouseOrTouch() { pos = UICamera.currentCamera.WorldToScreenPoint(go.transform.position) };
 		go.SendMessage("OnPress", true);
 		TestWorld.Frames(15);
 		go.SendMessage("OnDrag", Vector2.zero);
@@ -247,6 +230,11 @@ public class OutfitTests
 		Assert.True(character.anim.IsPlaying("StrokeCycle2"));
 		go.SendMessage("OnPress", false);
 		Assert.True(character.anim.IsPlaying("StrokeStop"));
+
+		TestWorld.Frames(30);
+		interactor.character = null;
+		UITap.Tap(go); // no character: ignored
+		Assert.False(character.anim.isPlaying);
 	}
 
 	static HangerUpgradeButton Hanger()
