@@ -8,8 +8,8 @@ using StandIn;
 /// The start: does the Unity player's part. It builds the first scene (the object holding
 /// LoadingController and the blank children its fields name), runs frames, passes the device input
 /// given on the command line, and prints what a player would see change.
-/// Input: frames N | until NAME | tap NAME | tap NAME@TEXT (the NAME nearest a label showing TEXT) | touch |
-/// tilt X | key KEYCODE
+/// Input: frames N | until NAME | tap NAME | tap NAME@TEXT (the NAME nearest a label showing TEXT) |
+/// drag NAME DX DY | touch | tilt X | key KEYCODE
 /// </summary>
 public static class Program
 {
@@ -47,6 +47,11 @@ public static class Program
 				Console.WriteLine(Tap(arg) ? "> tap " + arg : "> tap " + arg + ": nothing there to tap");
 				Frames(1, null);
 				i++;
+				break;
+			case "drag":
+				Console.WriteLine(Drag(arg, float.Parse(args[i + 2], CultureInfo.InvariantCulture), float.Parse(args[i + 3], CultureInfo.InvariantCulture))
+					? "> drag " + arg : "> drag " + arg + ": nothing there to drag");
+				i += 3;
 				break;
 			case "touch":
 				Console.WriteLine("> touch");
@@ -142,6 +147,23 @@ public static class Program
 		if (best != null)
 			UITap.Tap(best);
 		return best != null;
+	}
+
+	// A touch on the named object moves by (dx, dy) screen pixels over a third of a second, then lets go.
+	static bool Drag(string name, float dx, float dy)
+	{
+		GameObject[] found = Engine.FindActive(name);
+		if (found.Length == 0)
+			return false;
+		GameObject go = found[found.Length - 1];
+		UITap.Press(go);
+		for (int f = 0; f < 10; f++)
+		{
+			UITap.Drag(go, new Vector2(dx, dy) / 10f);
+			Frames(1, null);
+		}
+		UITap.Release(go);
+		return true;
 	}
 
 	// Runs frames (until an active object of that name shows, if a name is given), printing changes.

@@ -209,15 +209,9 @@ public class MapTests
 	public void TheMapScrollsBetweenItsPagesLoadingOnlyTheShownOnes()
 	{
 		TestWorld.Fresh();
-		TestWorld.Boot();
+		TestWorld.Run("frames", "200", "drag", "Map", "-600", "0", "frames", "120"); // a fling to the left
 		MapSegment[] pages = MapMenu.Instance.GetComponentsInChildren<MapSegment>(true);
 		Assert.Equal(2.4f, MapMenu.Instance.GetComponentInChildren<Camera>().orthographicSize, 3);
-		Assert.True(pages[0].gameObject.activeSelf);
-		Assert.False(pages[1].gameObject.activeSelf);
-		Assert.NotNull(pages[0].textureQuad.renderer.material.mainTexture);
-
-		MapMenu.Instance.panel.Speed = new Vector2(-0.4f, 0f); // a fling to the left
-		TestWorld.Frames(120);
 		Assert.False(pages[0].gameObject.activeSelf);
 		Assert.True(pages[1].gameObject.activeSelf);
 		Assert.Null(pages[0].textureQuad.renderer.material);
@@ -227,6 +221,7 @@ public class MapTests
 		MapMenu.Instance.panel.SetScroll(Vector2.zero);
 		Assert.True(pages[0].gameObject.activeSelf);
 		Assert.False(pages[1].gameObject.activeSelf);
+		Assert.NotNull(pages[0].textureQuad.renderer.material.mainTexture);
 	}
 
 	[Fact]

@@ -1,27 +1,10 @@
-// Stand-in for the touch handling of NGUI 2.x's UICamera: the start program (not Unity API) taps a point or a named object, and the object gets NGUI's messages.
+// Stand-in for the touch handling of NGUI 2.x's UICamera: the start program (not Unity API) taps or drags a named object, and the object gets NGUI's messages.
 using UnityEngine;
 
 namespace StandIn
 {
 	public static class UITap
 	{
-		/// <summary>Taps the nearest enabled collider under a screen point, asking the UICameras with the highest camera depth first.</summary>
-		public static bool TapAt (Vector2 screenPos)
-		{
-			UICamera[] cams = UICamera.list.ToArray();
-			System.Array.Sort(cams, (a, b) => b.depth.CompareTo(a.depth));
-			foreach (UICamera cam in cams)
-			{
-				RaycastHit hit;
-				if (cam.camera != null && cam.Raycast(cam.camera.ScreenPointToRay(screenPos), out hit))
-				{
-					Deliver(hit.collider.gameObject, cam.camera, screenPos, hit);
-					return true;
-				}
-			}
-			return false;
-		}
-
 		/// <summary>Taps the active object of that name that has an enabled collider (on the topmost camera if several); false if there is none.</summary>
 		public static bool TapNamed (string name)
 		{
@@ -46,6 +29,14 @@ namespace StandIn
 		/// <summary>Taps the object itself, at the middle of its collider on the screen of the UICamera that draws its layer.</summary>
 		public static void Tap (GameObject go)
 		{
+			Press(go);
+			Release(go);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>A touch goes down on the object (at the middle of its collider on the screen of its UICamera).</summary>
+		public static void Press (GameObject go)
+		{
 			UICamera cam = UICamera.FindCameraForLayer(go.layer);
 			Camera camera = cam != null ? cam.camera : Camera.main;
 			Collider c = go.collider;
@@ -59,20 +50,34 @@ namespace StandIn
 			Deliver(go, camera, pos, hit);
 		}
 
-		// As NGUI does for a touch that goes down and up without moving: press, release, click.
+		/// <summary>The touch on the object moves by delta (screen pixels) in this frame.</summary>
+		public static void Drag (GameObject go, Vector2 delta)
+		{
+			UICamera.currentTouch.pos += delta;
+			UICamera.currentTouch.totalDelta += delta;
+			Engine.s_MousePosition = UICamera.currentTouch.pos;
+			go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>The touch on the object goes up.</summary>
+		public static void Release (GameObject go)
+		{
+			Vector2 pos = UICamera.currentTouch.pos;
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnReleaseAtPos", pos, SendMessageOptions.DontRequireReceiver);
+			UICamera.currentTouch = null;
+		}
+
+		// As NGUI does for a touch that goes down: the touch is current, then press.
 		static void Deliver (GameObject go, Camera camera, Vector2 pos, RaycastHit hit)
 		{
 			UICamera.currentTouch = new UICamera.MouseOrTouch();
 			UICamera.currentTouch.pos = pos;
 			UICamera.currentCamera = camera;
 			UICamera.lastHit = hit;
-
+			Engine.s_MousePosition = pos;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPressAtPos", pos, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnReleaseAtPos", pos, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			UICamera.currentTouch = null;
 		}
 	}
 }
