@@ -77,6 +77,8 @@ public class LevelFlowTests
 		Assert.Matches("tap ButtonClaim\r?\nview closed: MapLevelResultView\r?\nview opened: MenuBackground\r?\nview opened: MainMenuView", output); // nobody to free here
 		Assert.Equal(5, Director.UserSettingsManager.Lives);
 		Assert.True(Director.MapLevelDatabase.GetMapLevelState(Director.MapLevelDatabase.GetMapLevelById(1)).missionComplete);
+		TestWorld.Restart();
+		Assert.Contains("map: 1 " + Director.MapLevelDatabase.GetMapLevelById(1).GetStarsFromScore(score) + " stars | 2 |", TestWorld.Boot()); // the next run sees it
 
 		MapLevelSession session = new MapLevelSession(Director.MapLevelDatabase.GetMapLevelById(1));
 		GameEventManager.Instance.ScoreIncreased(30);

@@ -56,6 +56,10 @@ public class ShopAndCurrencyTests
 		Assert.Contains("Title=\"Magnet Upgrade\", Earn=\"+1\", Cost=\"800\"", output);
 		Assert.DoesNotContain("MysteryBoxView", output);
 		Assert.Equal(1, Regex.Matches(output, "view opened: ShopView").Count);
+
+		TestWorld.Restart();
+		Assert.Equal(200, PlayerPrefs.GetInt("Coins", -1));
+		Assert.Equal(1, PlayerPrefs.GetInt("Diamonds", -1));
 	}
 
 	[Fact]
