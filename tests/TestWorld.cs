@@ -25,10 +25,11 @@ static class TestWorld
 		Restart();
 	}
 
-	// As if the game were started again: the scene is gone, the saved prefs stay.
+	// As if the game were started again: the scene is gone, the saved prefs stay; the same random numbers each time.
 	public static void Restart()
 	{
 		Engine.Reset();
+		UnityEngine.Random.seed = 1;
 		GameEventManager.Instance.OnGameEvent = null;
 	}
 
