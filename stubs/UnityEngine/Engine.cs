@@ -261,7 +261,7 @@ namespace StandIn
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine };
+			Coroutine c = new Coroutine { m_Owner = owner };
 			c.m_Stack.Push(routine);
 			s_Coroutines.Add(c);
 			Resume(c);

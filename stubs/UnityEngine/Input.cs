@@ -21,9 +21,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return Engine.s_KeysUp.Contains(key); }
 
 		public static Vector3 mousePosition { get { return Engine.s_MousePosition; } }
-		public static bool GetMouseButton(int button) { return button == 0 && Engine.s_TapPhase == 1; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.s_TapPhase == 1; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.s_TapPhase == 2; }
 
 		public static int touchCount { get { return Engine.s_TapPhase != 0 ? 1 : 0; } }
 

@@ -18,15 +18,5 @@ namespace UnityEngine
 			}
 			return Engine.StartCoroutine(this, routine);
 		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.m_Done = true; }
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.s_Coroutines)
-				if (c.m_Owner == this && c.m_Root == routine) c.m_Done = true;
-		}
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 }

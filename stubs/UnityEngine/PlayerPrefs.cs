@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		// Values are int, float or string; null until first use (then read from the file).
+		// Values are int or string; null until first use (then read from the file).
 		internal static Dictionary<string, object> s_Data;
 
 		static Dictionary<string, object> Data
@@ -24,7 +24,6 @@ namespace UnityEngine
 						foreach (JsonProperty p in kind.Value.EnumerateObject())
 						{
 							if (kind.Name == "int") s_Data[p.Name] = p.Value.GetInt32();
-							else if (kind.Name == "float") s_Data[p.Name] = p.Value.GetSingle();
 							else s_Data[p.Name] = p.Value.GetString();
 						}
 				}
@@ -34,18 +33,13 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 
 		public static void SetInt(string key, int value) { Data[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Data[key] = value; Save(); }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
 
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 
 		public static void Save()
 		{
@@ -54,13 +48,12 @@ namespace UnityEngine
 				using (Utf8JsonWriter w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = true }))
 				{
 					w.WriteStartObject();
-					foreach (string kind in new string[] { "int", "float", "string" })
+					foreach (string kind in new string[] { "int", "string" })
 					{
 						w.WriteStartObject(kind);
 						foreach (KeyValuePair<string, object> p in Data)
 						{
 							if (kind == "int" && p.Value is int) w.WriteNumber(p.Key, (int)p.Value);
-							else if (kind == "float" && p.Value is float) w.WriteNumber(p.Key, (float)p.Value);
 							else if (kind == "string" && p.Value is string) w.WriteString(p.Key, (string)p.Value);
 						}
 						w.WriteEndObject();

@@ -109,7 +109,6 @@ namespace UnityEngine
 		public Shader shader;
 		public Color color = Color.white;
 		public Texture mainTexture;
-		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Default"; }
 
@@ -118,15 +117,10 @@ namespace UnityEngine
 			shader = source.shader;
 			color = source.color;
 			mainTexture = source.mainTexture;
-			m_Colors = new Dictionary<string, Color>(source.m_Colors);
 			name = source.name;
 		}
 
 		Material() : this((Shader)null) { }
-
-		// "_Color" is color; other names are kept as they are set.
-		public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; else m_Colors[propertyName] = value; }
-		public Color GetColor(string propertyName) { Color c; return propertyName == "_Color" ? color : m_Colors.TryGetValue(propertyName, out c) ? c : Color.clear; }
 	}
 
 	public class Texture : Object
