@@ -8,7 +8,7 @@ using StandIn;
 /// The start: does the Unity player's part. It builds the first scene (the object holding
 /// LoadingController and the blank children its fields name), runs frames, passes the device input
 /// given on the command line, and prints what a player would see change.
-/// Input: frames N | until NAME | tap NAME | tap NAME@TEXT (the NAME nearest a label showing TEXT) |
+/// Input: frames N | until NAME | tap NAME | tap NAME@TEXT (the NAME in the row of a label showing TEXT) |
 /// drag NAME DX DY | touch | tilt X | key KEYCODE
 /// </summary>
 public static class Program
@@ -121,32 +121,30 @@ public static class Program
 		return bar;
 	}
 
+	// tap NAME@TEXT: the NAME in the row of a label showing TEXT (the nearest object above the label that
+	// holds a NAME, shown or not); nothing when that one is hidden or disabled.
 	static bool Tap(string name)
 	{
 		int at = name.IndexOf('@');
 		if (at < 0)
 			return UITap.TapNamed(name);
-		string text = name.Substring(at + 1);
-		GameObject best = null;
-		int bestDepth = int.MaxValue;
-		foreach (GameObject go in Engine.FindActive(name.Substring(0, at)))
+		string buttonName = name.Substring(0, at);
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 		{
-			int depth = 0;
-			for (Transform t = go.transform.parent; t != null && depth < bestDepth; t = t.parent, depth++)
+			if (!label.enabled || !label.text.Contains(name.Substring(at + 1)))
+				continue;
+			for (Transform t = label.transform; t != null; t = t.parent)
 			{
-				foreach (UILabel label in t.GetComponentsInChildren<UILabel>())
-				{
-					if (label.enabled && label.text.Contains(text) && go.collider != null && go.collider.enabled)
-					{
-						best = go;
-						bestDepth = depth;
-					}
-				}
+				Transform button = Array.Find(t.GetComponentsInChildren<Transform>(true), delegate(Transform c) { return c.name == buttonName; });
+				if (button == null)
+					continue;
+				if (!button.gameObject.activeInHierarchy || button.collider == null || !button.collider.enabled)
+					break;
+				UITap.Tap(button.gameObject);
+				return true;
 			}
 		}
-		if (best != null)
-			UITap.Tap(best);
-		return best != null;
+		return false;
 	}
 
 	// A touch on the named object moves by (dx, dy) screen pixels over a third of a second, then lets go.
