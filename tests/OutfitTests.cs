@@ -70,90 +70,39 @@ public class OutfitTests
 	}
 
 	[Fact]
-	public void AnOutfitButtonShowsLockedUnlockedOrWornAndTellsWhenTapped()
+	public void TheOutfitsViewUpgradesTheWornItemsWithCoinsAndWearsTheOutfitChosenThroughItsButton()
 	{
 		TestWorld.Fresh();
-		TestWorld.Boot();
-		GameObject go = new GameObject("OutfitButton");
-		OutfitButton button = go.AddComponent<OutfitButton>();
-		button.character = Child(go, "Character").AddComponent<Character>();
-		button.pivotLocked = Child(go, "Locked");
-		button.pivotUnlocked = Child(go, "Unlocked");
-		button.pivotSelected = Child(go, "Selected");
-		button.pivotAbility = Child(go, "Ability");
-		button.levelLabel = Child(go, "Level").AddComponent<UILabel>();
-		button.abilityIcon = Child(go, "Icon").AddComponent<TextureQuad>();
-		OutfitDatabase outfits = Director.OutfitDatabase;
-		OutfitDatabase.OutfitPreset tapped = null;
-		button.Clicked += delegate(OutfitDatabase.OutfitPreset preset) { tapped = preset; };
+		PlayerPrefs.SetInt("Coins", 1000);
+		PlayerPrefs.SetInt("Diamonds", 30);
+		// the first tap comes before the upgrade button is fully shown; 700 coins < 800 opens the shop, and back from it nothing is raised
+		string output = TestWorld.Run("frames", "200", "tap", "CostumesButton", "tap", "UpgradeButton", "frames", "30",
+			"tap", "UpgradeButton@300", "frames", "30", "tap", "UpgradeButton@800", "frames", "10", "tap", "ButtonBack@Shop", "frames", "20",
+			"tap", "Button@Pirate", "frames", "30", "tap", "ButtonUnlock", "frames", "10", "tap", "ButtonSelect", "frames", "30",
+			"tap", "UpgradeButton@500", "frames", "30");
+		Assert.Contains("Price=\"300\", Label=\"Upgrade\", Modifier=\"+1\"", output);
+		Assert.Contains("Price=\"800\", Label=\"Upgrade\", Modifier=\"+2\"", output);
+		Assert.Single(Regex.Matches(output, "view opened: ShopView"));
+		Assert.Contains("Label=\"Upgrade complete!\"", output);
+		Assert.Equal(200, Director.UserSettingsManager.Coins);
 
-		button.SetPreset(outfits.GetPresetByID("Mo"));
-		Assert.True(button.pivotSelected.active);
-		Assert.False(button.pivotUnlocked.active);
-
-		button.SetPreset(outfits.GetPresetByID("Surfer"));
-		Assert.True(button.pivotLocked.active);
-		Assert.False(button.pivotAbility.active);
-
-		outfits.UnlockPresetByID("Surfer");
-		outfits.State.GetPresetStateByID("Surfer").SpecialAbilityLevel = 3;
-		button.UpdateUI();
-		Assert.False(button.pivotLocked.active);
-		Assert.True(button.pivotUnlocked.active);
-		Assert.False(button.pivotSelected.active);
-		Assert.Equal("Level 3", button.levelLabel.text);
-
-		button.SendMessage("Tapped", new UIEvent());
-		Assert.Equal("Surfer", tapped.ID);
-	}
-
-	[Fact]
-	public void AHangerButtonOffersAnUpgradeOnlyWhenFullyShownAndUpgradable()
-	{
-		TestWorld.Fresh();
-		TestWorld.Boot();
-		OutfitDatabase outfits = Director.OutfitDatabase;
-		OutfitItem cap = outfits.GetItemById("top_cap"); // levels cost 300, 800
-		HangerUpgradeButton hanger = Hanger();
-		OutfitItem clicked = null;
-		hanger.ItemUpgradeClicked += delegate(OutfitItem item) { clicked = item; };
-		hanger.Initialize(outfits, cap);
-		Assert.Equal("300", hanger.Price.text);
-
-		hanger.SendMessage("UpgradeClicked", new UIEvent());
-		Assert.Null(clicked); // not shown yet
-		hanger.Selected = true;
-		TestWorld.Frames(15);
-		Assert.Equal(1f, hanger.Progress);
-		hanger.SendMessage("UpgradeClicked", new UIEvent());
-		Assert.Same(cap, clicked);
-
-		outfits.State.GetItemStateByID("top_cap").level = 2;
-		hanger.InvokeUpgrade();
-		TestWorld.Frames(30);
-		Assert.Equal("Upgrade complete!", hanger.upgradeLabel.GetComponent<UILabel>().text);
-		Assert.False(hanger.Price.gameObject.active);
-		clicked = null;
-		hanger.SendMessage("UpgradeClicked", new UIEvent());
-		Assert.Null(clicked); // nothing left to upgrade
-
-		hanger.SendMessage("InfoButtonClicked", new UIEvent());
+		OutfitsView view = (OutfitsView)Director.ViewManager.TopView;
+		OutfitButton[] buttons = view.GetComponentsInChildren<OutfitButton>();
+		Assert.True(buttons[0].pivotUnlocked.active); // Mo
+		Assert.True(buttons[1].pivotLocked.active); // Surfer
+		Assert.True(buttons[2].pivotSelected.active); // Pirate, worn
+		HangerUpgradeButton[] hangers = view.GetComponentsInChildren<HangerUpgradeButton>();
+		Assert.Equal(0, hangers[1].transform.childCount); // the eye patch has no levels: its button burns its children
+		Assert.True(UITap.TapNamed("UpgradeButton")); // the hat is at its top level
+		Assert.True(UITap.TapNamed("InfoButton"));
 		TestWorld.Frames(2);
 		Assert.Equal("ItemModifierInfoView", Director.ViewManager.TopView.name);
 
-		HangerUpgradeButton empty = Hanger();
-		empty.Initialize(outfits, null);
-		TestWorld.Frames(1);
-		Assert.Equal(0, empty.transform.childCount); // no item: the button burns its children
-		empty.Selected = true;
-		Assert.False(empty.Selected);
-
-		ItemModifierInfoIcon icon = new GameObject("Icon").AddComponent<ItemModifierInfoIcon>();
-		icon.label = Child(icon.gameObject, "Label").AddComponent<UILabel>();
-		icon.Initialize(cap, 1);
-		Assert.Equal("+2", icon.label.text);
-		icon.Initialize(outfits.GetItemById("front_eyepatch"), 0);
-		Assert.False(icon.gameObject.active); // no levels
+		TestWorld.Restart();
+		TestWorld.Boot();
+		Assert.Equal("skin_pirate", Director.UserSettingsManager.SkinAccessoryItemID);
+		Assert.Equal(1, Director.OutfitDatabase.ItemGetUpgradeLevel(Director.OutfitDatabase.GetItemById("top_cap")));
+		Assert.Equal(1, Director.OutfitDatabase.ItemGetUpgradeLevel(Director.OutfitDatabase.GetItemById("top_piratehat")));
 	}
 
 	[Fact]
@@ -235,24 +184,6 @@ public class OutfitTests
 		interactor.character = null;
 		UITap.Tap(go); // no character: ignored
 		Assert.False(character.anim.isPlaying);
-	}
-
-	static HangerUpgradeButton Hanger()
-	{
-		GameObject go = new GameObject("HangerUpgradeButton");
-		HangerUpgradeButton hanger = go.AddComponent<HangerUpgradeButton>();
-		hanger.UpgradePivot = Child(go, "UpgradePivot").transform;
-		hanger.Price = Child(hanger.UpgradePivot.gameObject, "Price").AddComponent<UILabel>();
-		hanger.star = Child(hanger.UpgradePivot.gameObject, "Star").AddComponent<UISprite>();
-		hanger.Button = Child(go, "Button").transform;
-		hanger.textureQuadButton = hanger.Button.gameObject.AddComponent<UISprite>();
-		GameObject label = Child(hanger.Button.gameObject, "Label");
-		label.AddComponent<UILabel>();
-		hanger.upgradeLabel = label.AddComponent<UILocalize>();
-		hanger.starLevels = new Transform[] { Child(go, "Star1").transform, Child(go, "Star2").transform };
-		hanger.ScaleCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		hanger.RotationCurve = AnimationCurve.Linear(0f, 0f, 1f, 0f);
-		return hanger;
 	}
 
 	static GameObject Child(GameObject parent, string name)
