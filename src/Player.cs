@@ -546,6 +546,7 @@ public class Player : MonoBehaviour
 		settings.TotalMetersTravelled += BestHeight;
 		settings.Coins += sessionData.coinsCollected * (settings.DoubleCoinsEnabled ? 2 : 1);
 		Director.MysteryBoxManager.EndSession();
+		Director.DailyChallengeManager.SaveState();
 		Analytics.LogEOR(sessionData, Game.Instance.ActiveMapLevelSession);
 		Game.Instance.EndGame();
 	}

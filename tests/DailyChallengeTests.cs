@@ -38,6 +38,24 @@ public class DailyChallengeTests
 		Assert.True(daily.AnythingToClaim);
 		Assert.Equal(length, daily.LettersCollected);
 		Assert.True(Director.UserSettingsManager.Coins >= 1000);
+
+		// the level was won without dying: the finished day is saved all the same
+		TestWorld.Restart();
+		TestWorld.Boot();
+		Assert.True(Director.DailyChallengeManager.TodayIsCompleted);
+	}
+
+	[Fact]
+	public void TheDailyViewShowsTheWordAndPrizesAndTheFifthDayIsClaimedOnceAsASuperBox()
+	{
+		Saved("{\"LastDailyChallengeCompleted\": \"" + Day(DateTime.UtcNow) + "\", \"NumDailyChallengesCompleted\": 5, \"CanClaim\": true}");
+		string output = TestWorld.Run("frames", "200", "tap", "DailyButton", "frames", "10", "tap", "ButtonClaim", "frames", "30",
+			"tap", "BackCollider", "frames", "60", "tap", "BackCollider", "frames", "60", "tap", "BackCollider", "frames", "10");
+		string word = Director.DailyChallengeManager.WordOfTheDay.ToUpper();
+		Assert.Contains("DailyChallengeView: Title=\"Daily Challenge\", Word=\"" + word + "[000000]\", Day1=\"500 coins\", Day2=\"750 coins\", Day3=\"1050 coins\", Day4=\"1500 coins\", Day5=\"[ffff00]Super Mystery Box!\", Label=\"Claim\"", output);
+		Assert.Contains("MysteryBoxView: PrizeTitle=\"NEW ACCESSORY\"", output);
+		Assert.DoesNotContain("Claim", output.Substring(output.IndexOf("view closed: MysteryBoxView")));
+		Assert.Contains("\"CanClaim\":false", PlayerPrefs.GetString("DailyChallengeState"));
 	}
 
 	[Fact]
