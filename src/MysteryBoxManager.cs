@@ -63,8 +63,7 @@ public class MysteryBoxManager
         Lives,
         Diamonds,
         Headstarts,
-        LevelBoosts,
-        Item
+        LevelBoosts
     }
 
 	[System.Serializable]

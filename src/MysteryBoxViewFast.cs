@@ -198,7 +198,6 @@ public class MysteryBoxViewFast : View
 			break;
 		
 		case MysteryBoxManager.BoxPrizeType.OutfitItem:
-		case MysteryBoxManager.BoxPrizeType.Item:
 			yield return AnimateItem(currentPrize);
 			break;
 			
