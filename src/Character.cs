@@ -46,7 +46,7 @@ public class Character : MonoBehaviour
 		Wear(2, db.GetItemById(settings.FrontAccessoryItemID), frontPivot);
 	}
 
-	public void ApplyCustomization(OutfitPreset preset)
+	public void ApplyCustomization(OutfitDatabase.OutfitPreset preset)
 	{
 		if (preset == null)
 			return;

@@ -15,9 +15,9 @@ public class CharacterSelectionItem : MonoBehaviour
 
 	public OutfitDatabase.OutfitPreset Outfit { get; set; }
 
-	public void Initialize(OutfitPreset outfit)
+	public void Initialize(OutfitDatabase.OutfitPreset outfit)
 	{
-		Outfit = outfit as OutfitDatabase.OutfitPreset;
+		Outfit = outfit;
 		character.ApplyCustomization(outfit);
 		UpdateUI(false);
 	}

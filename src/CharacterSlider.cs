@@ -77,7 +77,7 @@ public class CharacterSlider : MonoBehaviour
 	
 	public void Initialize()
 	{
-		outfits = new List<OutfitDatabase.OutfitPreset>(Director.OutfitDatabase.outfitPresets);
+		outfits = new List<OutfitPreset>(Director.OutfitDatabase.outfitPresets);
 		
 		RefreshItems();
 		

@@ -124,8 +124,8 @@ public class MapMenu : MonoBehaviour
 
 			if (result is int && (int)result == MapLevelResultView.MR_RETRY)
 				dot = FindDot(level.id); // no lives left: the start view tells so
-			else if (result is OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
-				yield return Director.ViewManager.ShowModalOverlayCr("UI/UnlockOutfitView", ((OutfitPreset)result).ID);
+			else if (result is OutfitDatabase.OutfitPreset && Resources.Load("UI/UnlockOutfitView") != null)
+				yield return Director.ViewManager.ShowModalOverlayCr("UI/UnlockOutfitView", ((OutfitDatabase.OutfitPreset)result).ID);
 			else if (result is int && (int)result == MapLevelResultView.MR_NEXT)
 				dot = FindDot(level.id + 1);
 		}

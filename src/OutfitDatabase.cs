@@ -20,9 +20,21 @@ public class OutfitDatabase : ScriptableObject
 		Unlocked
 	}
 
+	// A whole outfit: a skin with a top and a front accessory, and the special ability it gives.
 	[Serializable]
-	public class OutfitPreset : global::OutfitPreset
+	public class OutfitPreset
 	{
+		public string ID;
+		public string name;
+		public OutfitSkin skin;
+		public OutfitItem top;
+		public OutfitItem front;
+		public SpecialAbilityType ability;
+		public bool unlockedFromStart;
+		public int diamondPriceForUnlock;
+		public int tokensRequired;
+		public bool IsAvailableInMysteryBox;
+
 		public OutfitAvailability GetAvailability()
 		{
 			return Director.OutfitDatabase.IsPresetUnlockedByID(ID) ? OutfitAvailability.Unlocked : OutfitAvailability.Locked;

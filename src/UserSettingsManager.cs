@@ -73,7 +73,7 @@ public class UserSettingsManager
 	public string TopAccessoryItemID { get { return Public.TopAccessoryItemID; } }
 	public string FrontAccessoryItemID { get { return Public.FrontAccessoryItemID; } }
 
-	public void SetWholeOutfit(OutfitPreset preset)
+	public void SetWholeOutfit(OutfitDatabase.OutfitPreset preset)
 	{
 		Public.SkinAccessoryItemID = preset.skin != null ? preset.skin.ID : string.Empty;
 		Public.TopAccessoryItemID = preset.top != null ? preset.top.ID : string.Empty;
