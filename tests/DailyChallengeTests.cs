@@ -53,7 +53,7 @@ public class DailyChallengeTests
 			"tap", "BackCollider", "frames", "60", "tap", "BackCollider", "frames", "60", "tap", "BackCollider", "frames", "10");
 		string word = Director.DailyChallengeManager.WordOfTheDay.ToUpper();
 		Assert.Contains("DailyChallengeView: Title=\"Daily Challenge\", Word=\"" + word + "[000000]\", Day1=\"500 coins\", Day2=\"750 coins\", Day3=\"1050 coins\", Day4=\"1500 coins\", Day5=\"[ffff00]Super Mystery Box!\", Label=\"Claim\"", output);
-		Assert.Contains("MysteryBoxView: PrizeTitle=\"NEW ACCESSORY\"", output);
+		Assert.Contains("MysteryBoxView: PrizeTitle=\"NEW ", output); // a skin or an accessory: the super box holds only outfit items
 		Assert.DoesNotContain("Claim", output.Substring(output.IndexOf("view closed: MysteryBoxView")));
 		Assert.Contains("\"CanClaim\":false", PlayerPrefs.GetString("DailyChallengeState"));
 	}
