@@ -1,4 +1,4 @@
-// Stand-in for the game's NGUI localization hook (NGUILocalization, NGUILocalizationInterface): the game plugs its Language in; UILocalize asks it.
+// Stand-in for the maker's NGUI localization hook (NGUILocalization, NGUILocalizationInterface): the game's NGUILocalizationImpl plugs its Language in; UILocalize asks it.
 using System;
 
 public abstract class NGUILocalizationInterface

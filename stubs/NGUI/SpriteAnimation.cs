@@ -1,4 +1,4 @@
-// Stand-in for the game's sprite-frame animation on an NGUI sprite: steps the UISprite on its object through the frame names once, in game time.
+// Stand-in for NGUI 2.x (SpriteAnimation, customised fork): steps the UISprite on its object through the frame names once, in game time.
 using UnityEngine;
 
 public class SpriteAnimation : MonoBehaviour

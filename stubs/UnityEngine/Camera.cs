@@ -1,21 +1,17 @@
-// Stand-in for the Unity engine (UnityEngine.Camera, CameraClearFlags): keeps camera settings and converts between screen, viewport and world points; renders nothing.
+// Stand-in for the Unity engine (UnityEngine.Camera): keeps camera settings and converts between screen, viewport and world points; renders nothing.
 using StandIn;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		// Normalized viewport rectangle on the screen.
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 

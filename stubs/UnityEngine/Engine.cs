@@ -34,7 +34,7 @@ namespace StandIn
 		internal static int s_TapPhase; // 0 none, 1 down this frame, 2 up this frame
 		internal static Vector3 s_MousePosition;
 
-		// A key press: GetKeyDown/GetKey in the next frame, GetKeyUp in the frame after.
+		// A key press: GetKeyDown in the next frame, GetKeyUp in the frame after.
 		public static void PressKey(KeyCode key) { s_KeysPressed.Add(key); }
 
 		// A tap at a screen point: in the next frame touch 0 begins and mouse button 0 goes down; in the frame after, both end.

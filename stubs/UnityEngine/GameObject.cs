@@ -128,11 +128,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Broadcast(methodName, parameter, true, options); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { Broadcast(methodName, null, false, options); }
 
-		public void SendMessageUpwards(string methodName) { Upwards(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { Upwards(methodName, value, true, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Upwards(methodName, value, true, options); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Upwards(methodName, null, false, options); }
-
 		// Calls the method on every script of this object (disabled ones too) if the object is active.
 		bool SendHere(string methodName, object value, bool hasValue)
 		{
@@ -158,14 +153,6 @@ namespace UnityEngine
 			bool received = false;
 			foreach (GameObject go in all)
 				if (go.SendHere(methodName, value, hasValue)) received = true;
-			if (!received) NoReceiver(methodName, options);
-		}
-
-		void Upwards(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = transform; (object)t != null; t = t.m_Parent)
-				if (t.m_GameObject.SendHere(methodName, value, hasValue)) received = true;
 			if (!received) NoReceiver(methodName, options);
 		}
 

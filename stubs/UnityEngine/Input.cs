@@ -16,7 +16,6 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return Engine.s_KeysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Engine.s_KeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return Engine.s_KeysUp.Contains(key); }
 
@@ -30,8 +29,6 @@ namespace UnityEngine
 			if (index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
 			return new Touch { fingerId = 0, position = Engine.s_MousePosition, phase = Engine.s_TapPhase == 1 ? TouchPhase.Began : TouchPhase.Ended };
 		}
-
-		public static Touch[] touches { get { return touchCount > 0 ? new Touch[] { GetTouch(0) } : new Touch[0]; } }
 
 		public static Vector3 acceleration { get { return Engine.Acceleration; } }
 	}

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		public bool isTrigger;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
@@ -118,8 +117,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic;
-		public bool useGravity = true;
 	}
 
 	public static class Physics
