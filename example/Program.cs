@@ -22,6 +22,7 @@ public static class Program
 	static string lastHud = "";
 	static string lastMap = "";
 	static string lastGuide = "";
+	static string lastAnimation = "";
 	static LoadingBar[] loadingBars;
 
 	public static int Main(string[] args)
@@ -87,7 +88,7 @@ public static class Program
 	{
 		shownViews.Clear();
 		lastTopText = lastProgress = lastHud = lastMap = "";
-		lastGuide = "";
+		lastGuide = lastAnimation = "";
 		GameEventManager.Instance.OnGameEvent -= ReportEvent;
 		GameEventManager.Instance.OnGameEvent += ReportEvent;
 		GameObject root = new GameObject("LoadingController");
@@ -147,7 +148,7 @@ public static class Program
 		return false;
 	}
 
-	// A touch on the named object moves by (dx, dy) screen pixels over a third of a second, then lets go.
+	// A touch on the named object moves by (dx, dy) screen pixels over two seconds (long enough to stroke the ball), then lets go.
 	static bool Drag(string name, float dx, float dy)
 	{
 		GameObject[] found = Engine.FindActive(name);
@@ -155,9 +156,9 @@ public static class Program
 			return false;
 		GameObject go = found[found.Length - 1];
 		UITap.Press(go);
-		for (int f = 0; f < 10; f++)
+		for (int f = 0; f < 60; f++)
 		{
-			UITap.Drag(go, new Vector2(dx, dy) / 10f);
+			UITap.Drag(go, new Vector2(dx, dy) / 60f);
 			Frames(1, null);
 		}
 		UITap.Release(go);
@@ -188,6 +189,7 @@ public static class Program
 		ReportMap();
 		ReportPlay();
 		ReportGuide();
+		ReportCharacter();
 	}
 
 	static void ReportLoading()
@@ -312,6 +314,23 @@ public static class Program
 		if (line != lastGuide && line != "")
 			Console.WriteLine(line);
 		lastGuide = line;
+	}
+
+	// The animation of the character a player can poke or stroke (the main menu's ball), when it changes.
+	static void ReportCharacter()
+	{
+		string line = "";
+		foreach (CharacterInteractor interactor in UnityEngine.Object.FindObjectsOfType(typeof(CharacterInteractor)))
+		{
+			foreach (AnimationState state in interactor.character.anim)
+			{
+				if (interactor.character.anim.IsPlaying(state.name))
+					line = "character: " + state.name;
+			}
+		}
+		if (line != lastAnimation && line != "")
+			Console.WriteLine(line);
+		lastAnimation = line;
 	}
 
 	// What happens in play that a player sees but the HUD does not count: a tiki smacked, a key, a feather, a power-up...
