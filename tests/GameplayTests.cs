@@ -311,7 +311,7 @@ public class GameplayTests
 
 		MovingDeadlyTrigger.Properties old = MovingDeadlyTrigger.DefaultProperties.Clone();
 		MovingDeadlyTrigger.SaveProperties(old);
-		Assert.False(PlayerPrefs.HasKey("developer_killtrigger_properties"));
+		Assert.Null(PlayerPrefs.GetString("developer_killtrigger_properties", null));
 		MovingDeadlyTrigger.DefaultProperties.SlowSpeed = 9f;
 		MovingDeadlyTrigger.SaveProperties(old);
 		MovingDeadlyTrigger.DefaultProperties = old;

@@ -39,8 +39,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Data[key] = value; Save(); }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
 
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-
 		public static void Save()
 		{
 			using (MemoryStream ms = new MemoryStream())
