@@ -100,36 +100,6 @@ public class AdsAnalyticsTests
 	}
 
 	[Fact]
-	public void AStorePurchaseIsLoggedAndGivesCoinsOnlyOnceTheStoreSaysPaid()
-	{
-		TestWorld.Fresh();
-		GameAnalyticsAndroid.Calls.Clear();
-		TestWorld.Run("frames", "200", "tap", "ShopButton", "frames", "20", "tap", "BuyButton@Bag of Coins", "frames", "10");
-		Assert.Equal(500, Director.UserSettingsManager.Coins);
-		Assert.Equal(1, Count(GameAnalyticsAndroid.Calls, "NewDesignEvent PurchaseBegin:"));
-		Assert.Equal(1, Count(GameAnalyticsAndroid.Calls, "NewDesignEvent PurchaseFailed:"));
-
-		StoreStandIn.AnswerPaid = true;
-		try
-		{
-			ShopItemCell cell = null;
-			foreach (ShopItemCell c in Object.FindObjectsOfType(typeof(ShopItemCell)))
-			{
-				if (c.ShopItem != null && c.ShopItem.Amount == 1000 && c.ShopItem.Type == ShopItemType.BuyCoins)
-					cell = c;
-			}
-			UITap.Tap(cell.buyButton);
-			TestWorld.Frames(10);
-		}
-		finally
-		{
-			StoreStandIn.AnswerPaid = false;
-		}
-		Assert.Equal(1500, Director.UserSettingsManager.Coins);
-		Assert.Equal(1, Count(GameAnalyticsAndroid.Calls, "NewDesignEvent PurchaseCompleted:"));
-	}
-
-	[Fact]
 	public void WithNoScoresFromTheServerTheScoreListAndTheNumberOneMarkersStayHidden()
 	{
 		TestWorld.Fresh();

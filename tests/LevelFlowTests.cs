@@ -136,6 +136,7 @@ public class LevelFlowTests
 		MapLevelResultView result = MapTests.Find<MapLevelResultView>();
 		Assert.True(result.normalSuccessWithShareBottomPivot.activeSelf); // nothing was shared: every service is still offered
 		Assert.False(result.normalSuccessNoEveryplayBottomPivot.activeSelf);
+		Assert.False(ActivityManager.IgnoreNextOnResumeEventIfNoNewIntent); // Google+ handed back
 	}
 
 	[Fact]

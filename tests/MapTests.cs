@@ -225,21 +225,50 @@ public class MapTests
 	}
 
 	[Fact]
-	public void MenuChromeFollowsTheTopViewAndTheTopBarShowsTheCounts()
+	public void MenuChromeFollowsTheTopViewAndItsTopBarBuysOnePackAtATimeAndCountsTheCurrencies()
 	{
 		Saved("\"Lives\": 3");
 		TestWorld.Run("frames", "200");
 		MenuBackground chrome = Find<MenuBackground>();
 		MenuBackgroundTopBar bar = Find<MenuBackgroundTopBar>();
+		CurrencyAndLevelBar counts = bar.GetComponent<CurrencyAndLevelBar>();
 		Assert.True(chrome.topBar.gameObject.activeSelf);
 		Assert.False(bar.LivesButton.activeSelf); // no bars over the main menu
-		Assert.Equal("3", bar.GetComponent<CurrencyAndLevelBar>().labelLives.text);
+		Assert.Equal("3", counts.labelLives.text);
+		Assert.Equal("500", counts.labelCurrency.text);
 		Assert.False(Find<MapAvatar>().portrait.progress.activeSelf); // not signed in: no portrait loads
 
 		UITap.TapNamed("ShopButton");
 		TestWorld.Frames(20);
 		Assert.True(bar.LivesButton.activeSelf);
 		Assert.Equal(1f, chrome.blurredBackground.color.a);
+
+		GameAnalyticsAndroid.Calls.Clear();
+		UITap.TapNamed("CoinsButton");
+		UITap.TapNamed("CoinsButton"); // still buying: ignored
+		TestWorld.Frames(5);
+		Assert.Equal(new[] { "NewDesignEvent PurchaseBegin:com.example.offlinegame.coins1", "NewDesignEvent PurchaseFailed:com.example.offlinegame.coins1" },
+			GameAnalyticsAndroid.Calls.ToArray());
+		Assert.Equal(500, Director.UserSettingsManager.Coins);
+		StoreStandIn.AnswerPaid = true;
+		try
+		{
+			UITap.TapNamed("GemsButton");
+			TestWorld.Frames(5);
+		}
+		finally
+		{
+			StoreStandIn.AnswerPaid = false;
+		}
+		Assert.Equal(30, Director.UserSettingsManager.Diamonds);
+		Assert.InRange(int.Parse(counts.labelGems.text), 11, 29); // counting up
+		TestWorld.Frames(15);
+		Assert.Equal("30", counts.labelGems.text);
+		counts.labelCurrency.text = "lots"; // not a number: counts from 0
+		Director.UserSettingsManager.Coins = 100;
+		TestWorld.Frames(3);
+		Assert.InRange(int.Parse(counts.labelCurrency.text), 1, 99);
+
 		UITap.TapNamed("LivesButton");
 		TestWorld.Frames(20);
 		Assert.IsType<NoLivesLeftView>(Director.ViewManager.TopView);

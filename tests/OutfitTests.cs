@@ -163,26 +163,13 @@ public class OutfitTests
 	public void TheMainMenuCharacterIsPokedByAQuickTapAndStrokedByAHeldTouch()
 	{
 		TestWorld.Fresh();
-		string output = TestWorld.Run("frames", "200", "tap", "Ball", "frames", "1");
-		Assert.Contains("> tap Ball", output);
+		string output = TestWorld.Run("frames", "200", "tap", "Ball", "frames", "30", "drag", "Ball", "60", "0", "frames", "30");
+		Assert.Contains("> tap Ball\ncharacter: Poke2\n", output);
+		Assert.Contains("character: StrokeStart\ncharacter: StrokeCycle2\ncharacter: StrokeStop\n> drag Ball\n", output);
+
 		Character character = ((MainMenuView)Director.ViewManager.TopView).Ball;
-		Assert.True(character.anim.IsPlaying("Poke2"));
-
-		GameObject go = character.gameObject;
-		CharacterInteractor interactor = go.GetComponent<CharacterInteractor>();
-		UITap.Tap(go); // sets the touch NGUI would hand on
-		UICamera.currentTouch = new UICamera.MouseOrTouch() { pos = UICamera.currentCamera.WorldToScreenPoint(go.transform.position) };
-		go.SendMessage("OnPress", true);
-		TestWorld.Frames(15);
-		go.SendMessage("OnDrag", Vector2.zero);
-		TestWorld.Frames(35);
-		Assert.True(character.anim.IsPlaying("StrokeCycle2"));
-		go.SendMessage("OnPress", false);
-		Assert.True(character.anim.IsPlaying("StrokeStop"));
-
-		TestWorld.Frames(30);
-		interactor.character = null;
-		UITap.Tap(go); // no character: ignored
+		character.GetComponent<CharacterInteractor>().character = null;
+		UITap.Tap(character.gameObject); // no character: ignored
 		Assert.False(character.anim.isPlaying);
 	}
 

@@ -91,6 +91,7 @@ public class ShopAndCurrencyTests
 		Assert.Equal(1500, Director.UserSettingsManager.Coins);
 		Assert.Equal(30, Director.UserSettingsManager.Diamonds);
 		Assert.True(Director.UserSettingsManager.DoubleCoinsEnabled);
+		Assert.Contains("NewDesignEvent PurchaseCompleted:com.example.offlinegame.coins1", GameAnalyticsAndroid.Calls);
 		Assert.Contains("Title=\"Double Coins\", Earn=\"+1\", Cost=\"Owned\"", output);
 		Assert.Single(GameAnalyticsAndroid.Calls, "NewDesignEvent PurchaseBegin:com.example.offlinegame.doublecoins"); // owned: no more buying
 
@@ -113,74 +114,9 @@ public class ShopAndCurrencyTests
 		Assert.DoesNotContain("Follow Us", TestWorld.Run("frames", "200", "tap", "ShopButton", "frames", "10", "tap", "SpecialsTab", "frames", "5"));
 	}
 
-	[Fact]
-	public void TheTopBarBuysTheCheapestPackOnceAtATimeOpensNoLivesAndCountsTheCurrencies()
-	{
-		TestWorld.Fresh();
-		TestWorld.Boot();
-		// Nothing shows the top bar (MenuBackground is shown by nothing): it is built here as its prefab would be.
-		GameObject go = new GameObject("TopBar");
-		MenuBackgroundTopBar topBar = go.AddComponent<MenuBackgroundTopBar>();
-		topBar.LivesButton = Child(go, "Lives");
-		topBar.TopColliders = new Transform[0];
-		CurrencyAndLevelBar bar = go.AddComponent<CurrencyAndLevelBar>();
-		bar.labelCurrency = Child(go, "Coins").AddComponent<UILabel>();
-		bar.labelGems = Child(go, "Gems").AddComponent<UILabel>();
-		bar.labelLives = topBar.LivesButton.AddComponent<UILabel>();
-		TestWorld.Frames(1);
-		Assert.Equal("500", bar.labelCurrency.text);
-		Assert.Equal("10", bar.labelGems.text);
-		Assert.Equal("5", bar.labelLives.text);
-
-		GameAnalyticsAndroid.Calls.Clear();
-		go.SendMessage("CoinClicked", new UIEvent());
-		go.SendMessage("CoinClicked", new UIEvent()); // still buying: ignored
-		TestWorld.Frames(5);
-		Assert.Equal(new[] { "NewDesignEvent PurchaseBegin:com.example.offlinegame.coins1", "NewDesignEvent PurchaseFailed:com.example.offlinegame.coins1" },
-			GameAnalyticsAndroid.Calls.ToArray());
-		Assert.Equal(500, Director.UserSettingsManager.Coins);
-
-		StoreStandIn.AnswerPaid = true;
-		try
-		{
-			go.SendMessage("GemClicked", new UIEvent());
-			TestWorld.Frames(5);
-		}
-		finally
-		{
-			StoreStandIn.AnswerPaid = false;
-		}
-		Assert.Equal(30, Director.UserSettingsManager.Diamonds);
-		Assert.InRange(int.Parse(bar.labelGems.text), 11, 29); // counting up
-		TestWorld.Frames(15);
-		Assert.Equal("30", bar.labelGems.text);
-
-		bar.labelCurrency.text = "lots"; // not a number: counts from 0
-		Director.UserSettingsManager.Coins = 100;
-		TestWorld.Frames(3);
-		Assert.InRange(int.Parse(bar.labelCurrency.text), 1, 99);
-
-		go.SendMessage("LifeClicked", new UIEvent());
-		TestWorld.Frames(2);
-		Assert.Equal("NoLivesLeftView", Director.ViewManager.TopView.name);
-		Assert.False(topBar.LivesButton.active);
-		go.SendMessage("LifeClicked", new UIEvent()); // already shown
-		TestWorld.Frames(2);
-		Tap("ButtonClose");
-		Assert.Equal("MainMenuView", Director.ViewManager.TopView.name);
-		Assert.True(topBar.LivesButton.active);
-	}
-
 	static void Tap(string name)
 	{
 		Assert.True(UITap.TapNamed(name), name);
 		TestWorld.Frames(10);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -4,11 +4,6 @@ using Xunit;
 
 public class SocialTests
 {
-	static MessageBox TopBox()
-	{
-		return (MessageBox)Director.ViewManager.TopView;
-	}
-
 	[Fact]
 	public void PlayWithFriendsOnTheLoadingScreenCannotSignInSoTheLoadingGoesOnToTheMap()
 	{
@@ -40,36 +35,16 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void PostingAStoryAsksFirstThenSaysFacebookIsNotSignedInAndGooglePlusSharesNothing()
-	{
-		TestWorld.Fresh();
-		TestWorld.Boot();
-		bool? shared = null;
-		FiberCtrl.Pool.Run(SocialSharingHelper.PostLevelCompleted(1, 130, SocialSharingHelper.ServiceType.Facebook, delegate(bool s) { shared = s; }));
-		TestWorld.Frames(10);
-		Assert.Equal("Post to Facebook", TopBox().labelTitle.text);
-		Assert.Equal("I scored 130 points on level 1!", TopBox().labelText.text);
-		Assert.Null(shared);
-		Assert.True(UITap.TapNamed("OkButton"));
-		TestWorld.Frames(20);
-		Assert.Equal("Sharing Failed", TopBox().labelTitle.text);
-		Assert.Equal("You need to log in to Facebook to share.", TopBox().labelText.text);
-		Assert.False(shared.Value);
-
-		shared = null;
-		FiberCtrl.Pool.Run(SocialSharingHelper.PostNewHiScoreStory(2, 900, SocialSharingHelper.ServiceType.GooglePlus, delegate(bool s) { shared = s; }));
-		TestWorld.Frames(5);
-		Assert.False(shared.Value);
-		Assert.False(ActivityManager.IgnoreNextOnResumeEventIfNoNewIntent);
-	}
-
-	[Fact]
 	public void TheReplayScreenClosesWithoutAnUploadSoNothingIsShared()
 	{
 		TestWorld.Fresh();
-		string output = TestWorld.Run("frames", "200", "tap", "1", "frames", "30", "tap", "ButtonPlay", "tilt", "0.3", "until", "MapLevelResultView",
+		int sharingScreens = 0;
+		Everyplay.WasClosedDelegate closed = delegate { sharingScreens++; };
+		Everyplay.SharedInstance.WasClosed += closed;
+		TestWorld.Run("frames", "200", "tap", "1", "frames", "30", "tap", "ButtonPlay", "tilt", "0.3", "until", "MapLevelResultView",
 			"frames", "30", "tap", "ButtonEveryplay", "frames", "5");
-		Assert.Contains("> tap ButtonEveryplay", output);
+		Everyplay.SharedInstance.WasClosed -= closed;
+		Assert.Equal(1, sharingScreens); // the replay's sharing screen showed and closed
 		Assert.IsType<MapLevelResultView>(Director.ViewManager.TopView);
 
 		bool? shared = null;
