@@ -95,6 +95,7 @@ public class MapMenu : MonoBehaviour
 	{
 		levelFlowRunning = true;
 		bool played = false;
+		int boxes = 0;
 		object result = null;
 		while (dot != null && IsPlayable(dot))
 		{
@@ -113,6 +114,7 @@ public class MapMenu : MonoBehaviour
 				yield return Director.ViewManager.FadeOutVignetteCr();
 				while (Game.Instance.ActiveMapLevelSession != null)
 					yield return null;
+				boxes += Player.Instance.SessionData.mysteryBoxesCollected;
 				if (!Game.Instance.LastMapLevelSession.IsMissionComplete)
 					Director.UserSettingsManager.Lives--;
 
@@ -131,6 +133,14 @@ public class MapMenu : MonoBehaviour
 		}
 		if (played)
 			Show();
+		if (boxes > 0)
+		{
+			while (!(Director.ViewManager.TopView is MainMenuView))
+				yield return null;
+			MysteryBoxCollectedView.boxesToDisplay = boxes;
+			yield return Director.ViewManager.ShowModalOverlayCr("MysteryBoxCollectedView");
+			MysteryBoxBeachMenu.MysteryBoxCollected(boxes);
+		}
 		levelFlowRunning = false;
 	}
 }

@@ -27,19 +27,30 @@ public class MysteryBoxTests
 	[Fact]
 	public void PendingBoxesPileUpOnTheMainMenuAndOpenOneAtATimeWithTheSequencePrizes()
 	{
-		TestWorld.Fresh();
-		PlayerPrefs.SetString("MysteryBoxManagerState", "{\"pendingBoxes\":2}");
+		// player level 3, and the in-game spawner's first box due at 25 m: level 3 gives it and its own box at 44 m
+		MapTests.Saved(MapTests.Done(3, 1, 2) + ", \"TotalMetersTravelled\": 140");
+		using (ErrorLog errors = new ErrorLog())
+		{
+			string level = TestWorld.Run(("frames 200 tap 3 frames 30 tilt 0.3 tap ButtonPlay until DangerIndicator(Clone) frames 50 " + Levels.Dodge + " "
+				+ Levels.Dodge + " until MapLevelResultView frames 30 tap ButtonHome frames 30 tap ButtonClose frames 10").Split(' '));
+			Assert.Contains("MysteryBoxCollectedView: Count=\"2\", Text=\"Mystery boxes\"\n> tap ButtonClose\nview closed: MysteryBoxCollectedView\n  MainMenuView: Stars=\"9\", Count=\"2\"", level);
+			MysteryBoxBeachMenu pile = MapTests.Find<MysteryBoxBeachMenu>();
+			Assert.InRange(pile.boxes.position.y, pile.boxMovementBottom.position.y + 0.1f, pile.boxMovementTop.position.y - 0.1f); // falling
+			Assert.DoesNotContain("Exception", errors.Text);
+		}
+		int coins = Director.UserSettingsManager.Coins;
+		TestWorld.Restart();
 		using (ErrorLog errors = new ErrorLog())
 		{
 			string output = TestWorld.Run(Concat(new[] { "frames", "200", "tap", "MysteryBoxes", "frames", "10" }, OpenBox,
 				new[] { "tap", "MysteryBoxes", "frames", "10" }, OpenBox, new[] { "tap", "MysteryBoxes", "frames", "10" }));
-			Assert.Contains("MainMenuView: Stars=\"0\", Count=\"2\"", output);
+			Assert.Contains("MainMenuView: Stars=\"9\", Count=\"2\"", output);
 			Assert.Contains("PrizeTitle=\"250 Coins\"", output);
 			Assert.Contains("PrizeTitle=\"NEW ACCESSORY\", PrizeDescription=\"Flower\"", output);
 			Assert.Equal(2, Regex.Matches(output, "view opened: MysteryBoxView").Count); // the third tap: none left
 			Assert.DoesNotContain("Exception", errors.Text);
 		}
-		Assert.Equal(750, Director.UserSettingsManager.Coins);
+		Assert.Equal(coins + 250, Director.UserSettingsManager.Coins);
 		Assert.False(Director.MysteryBoxManager.HasAny);
 
 		TestWorld.Restart();
