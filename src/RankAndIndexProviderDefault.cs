@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The modules a level plays: first the level's own module (the one named after its sceneName), when
-/// the ModuleCache has one; then a random module of each rank in turn, staying on the last rank.
+/// the ModuleCache has one; then a random module of each rank in turn from rank 1 (rank 0 holds the levels'
+/// own modules), staying on the last rank.
 /// </summary>
 public class RankAndIndexProviderDefault : ModuleController.IRankAndIndexProvider
 {
@@ -27,7 +28,7 @@ public class RankAndIndexProviderDefault : ModuleController.IRankAndIndexProvide
 			int id = cache.GetIdentifierForModuleScene(level.sceneName);
 			return new ModuleController.RankAndIndex(cache.GetModuleRankFromIdentifier(id), cache.GetModuleIndexFromIdentifier(id));
 		}
-		int rank = Mathf.Min(modulesGiven - 1, cache.GetNumRanks() - 1);
+		int rank = Mathf.Min(Mathf.Max(modulesGiven - 1, 1), cache.GetNumRanks() - 1);
 		return new ModuleController.RankAndIndex(rank, cache.GetRandomUnloadedModuleIndexAtRank(rank));
 	}
 }

@@ -72,9 +72,11 @@ public class GameplayTests
 
 		Engine.Acceleration = new Vector3(0.3f, 0f, 0f);
 		float top = 0f;
+		List<string> modules = new List<string>();
 		for (int i = 0; i < 2400 && Game.Instance.ActiveMapLevelSession != null; i++)
 		{
 			TestWorld.Frames(1);
+			Seen(modules);
 			HashSet<Vector3> places = new HashSet<Vector3>();
 			foreach (Transform t in Director.GameElementCache.GetPrefabPoolForGameElementId(GameElementSettings.Id.Platform).spawned)
 			{
@@ -85,6 +87,18 @@ public class GameplayTests
 		Assert.True(top > 170f);
 		// player level 1: the in-game mystery box spawner leaves the stars alone
 		Assert.DoesNotContain(GameEventType.MysteryBox, Levels.Events);
+		// the level's own module, then random ones from rank 1: rank 0 holds the levels' own modules
+		Assert.Equal(new List<string> { "Level005", "Climb", "Hazards" }, modules);
+		Levels.Begin(6); // another theme, no module of its own
+		while (Game.Instance.ActiveMapLevelSession == null)
+			TestWorld.Frames(1);
+		modules.Clear();
+		while (Game.Instance.ActiveMapLevelSession != null)
+		{
+			Seen(modules);
+			TestWorld.Frames(1);
+		}
+		Assert.Equal(new List<string> { "Climb", "Hazards" }, modules);
 	}
 
 	[Fact]
@@ -349,6 +363,15 @@ public class GameplayTests
 		foreach (Transform t in pool.despawned)
 			ys.Add(t.position.y);
 		return ys;
+	}
+
+	// The module loaded last, added to the names when new.
+	static void Seen(List<string> names)
+	{
+		ModuleCache.LoadedModuleInfo m = Director.ModuleCache.CurrentModuleInfo;
+		string name = Director.ModuleCache.GetModuleName(m.moduleRank, m.moduleIndex);
+		if (!names.Contains(name))
+			names.Add(name);
 	}
 
 	static int Count(string text, string part)
