@@ -19,10 +19,18 @@ public static class MiniJsonExtensions
 		return ToJson(table);
 	}
 
+	// Text that is not JSON gives null, as MiniJSON does.
 	internal static object FromJson(string json)
 	{
-		using (JsonDocument document = JsonDocument.Parse(json))
-			return ToPlain(document.RootElement);
+		try
+		{
+			using (JsonDocument document = JsonDocument.Parse(json))
+				return ToPlain(document.RootElement);
+		}
+		catch (JsonException)
+		{
+			return null;
+		}
 	}
 
 	static object ToPlain(JsonElement element)
