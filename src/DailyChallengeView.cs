@@ -1,6 +1,10 @@
 using UnityEngine;
 using Fibers;
 
+/// <summary>
+/// The daily challenge: today's word with the letters collected so far, the five days' prizes with today's
+/// marked, and a claim button while there is something to claim (the fifth day's super mystery box).
+/// </summary>
 public class DailyChallengeView : View
 {
 	public UILabel word;
