@@ -55,7 +55,7 @@ public class BallCage: GameElementTraits
 		if(player == null)
 			return;
 
-		IsFreed = BallCageKey.pickedUpKeys.Count>0;
+		IsFreed = player.SessionData.keysCollected>0;
 	}
 	
 	bool isFreed = false;
@@ -82,6 +82,9 @@ public class BallCage: GameElementTraits
 			Player.Instance.Death(Player.LevelEndReason.MissionFailed, false, transform.position);
 			yield break;
 		}
+
+		if(!isFreed)
+			yield break;
 
 		GameEventManager.Instance.FireGameEvent(GameEventType.BallCageOpened);
 		yield return UnlockLogic(Player.Instance.transform.position);

@@ -42,8 +42,8 @@ public class BoostButton : MonoBehaviour {
 
     public void Initialize(BoostItem boostItem)
     {
-        Selected = false;
         SelectionLocked = false;
+        Selected = false;
 
         this.Item = boostItem;
 

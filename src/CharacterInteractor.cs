@@ -45,6 +45,7 @@ public class CharacterInteractor : MonoBehaviour
 		else
 		{
 			strokeLogic.Terminate();
+			isStroking = false;
 			
 			float timeDown = Time.time - downTime;
 			if (timeDown < 0.4f)

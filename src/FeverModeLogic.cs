@@ -52,5 +52,7 @@ public class FeverModeLogic : MonoBehaviour
 		OnEnabled();
 		if (timer > 0f)
 			timer -= Time.deltaTime;
+		else
+			isActive = false;
 	}
 }

@@ -115,7 +115,8 @@ public class GameElement : Instantiator
 		float triggerY = kill.position.y + kill.localScale.y * 0.5f;
 		if (triggerY > transform.position.y) {
 			// don't send eogameevent or register a hit
-			GameElementInstanceTraits.DespawnedByKillTrigger();
+			if (GameElementInstanceTraits != null)
+				GameElementInstanceTraits.DespawnedByKillTrigger();
 			Despawn();
 		}
 	}

@@ -35,7 +35,7 @@ public class GameEssientials : MonoBehaviour
 
 	public static GameHUD GameHUD {
 		get {
-			return Game.Instance.gameHUD;
+			return Instance.gameHUD;
 		}
 	}
 

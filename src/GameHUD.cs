@@ -60,7 +60,7 @@ public class GameHUD : MonoBehaviour
 
 	void Update()
 	{
-		MapLevelSession session = Game.Instance.ActiveMapLevelSession;
+		MapLevelSession session = Game.Instance != null ? Game.Instance.ActiveMapLevelSession : null;
 		if (session == null)
 			return;
 		scoreLabel.text = PointsSystem.FormatScore(session.BasePoints);

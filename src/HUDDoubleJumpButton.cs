@@ -57,7 +57,8 @@ public class HUDDoubleJumpButton : MonoBehaviour
 
 		SetButtonState(lastState == Player.DoubleJumpState.Ready);
 
-		turnOn.Start(TurnOn());
+		if(lastState == Player.DoubleJumpState.Ready)
+			turnOn.Start(TurnOn());
 
 		while(true)
 		{

@@ -64,7 +64,7 @@ public class HUDMainObjective : MonoBehaviour
 
 	void Initialize(MapLevelSession session)
 	{
-		if(isInitialized) 
+		if(isInitialized || session == null) 
 			return;
 
 		isInitialized = true;

@@ -137,7 +137,7 @@ public class HUDMissionComplete : View
 		{
 			float progress = Mathf.Clamp01(timer / duration);
 			
-			clock.Progress = Mathf.Lerp(source, dest, progress);
+			clock.Progress = Mathf.Lerp(source, dest, curve.Evaluate(progress));
 
 			if(timer > duration)
 			{

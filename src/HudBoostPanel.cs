@@ -18,6 +18,7 @@ public class HudBoostPanel : MonoBehaviour {
 			Fibers.Fiber.TerminateIfAble(fiber);
 		}
 		fibers.Clear();
+		animating = false;
 	}
 
 	public void Initialize(){

@@ -489,6 +489,9 @@ public class ModuleCache : MonoBehaviour {
         if (rank == BREATHER_MODULE_RANK) {
             return data.breatherModules.moduleNames[moduleIndex];
         }
+        else if (rank == TUTORIAL_MODULE_RANK) {
+            return data.tutorialModules.moduleNames[moduleIndex];
+        }
         else {
             return data.moduleGroupsByRank[rank].moduleNames[moduleIndex];
         }

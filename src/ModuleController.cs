@@ -230,7 +230,7 @@ public class ModuleController : MonoBehaviour
 		// if it's possible to have falling rocks...
 		if (module.fallingRockMode != FallingRockMode.Off)
 		{
-			float interval = Mathf.Max(moduleCache.CurrentModuleInfo.module.fallingRockInterval, 3f);
+			float interval = Mathf.Max(module.fallingRockInterval, 3f);
 			timeToFallingRock = Mathf.Min(timeToFallingRock, interval);
 
 			if (timeToFallingRock <= 0f)

@@ -72,7 +72,7 @@ public class PhysicsHangerItem : MonoBehaviour
 		foreach(VerletPhysics.Spring spring in springs)
 			simulation.AddSpring(spring, false);
 		
-		lastPosition = transform.position;
+		lastPosition = transform.localPosition;
 		
 		isActive = true;
 	}

@@ -62,7 +62,7 @@ public class Sound : MonoBehaviour
 
         if (!sound.Loop)
         {
-            Destroy(soundO, sound.Clip.length);
+            Destroy(soundO, sound.Clip.length / pitch);
         }
 
         return audioSource;

@@ -22,6 +22,7 @@ public class TutorialAlternate : MonoBehaviour
                 playerStarts.Add(goal.Position);
         }
         
+        tutorialGoals.AddRange(GetComponentsInChildren<TutorialGoal>());
         tutorialGoals.Sort(
         (a , b) =>
             {

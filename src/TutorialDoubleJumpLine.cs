@@ -21,7 +21,7 @@ public class TutorialDoubleJumpLine : GameElementTraits
 
     private void OnSpawned()
     {
-        CreateLine(size.x, 40, 0.2f, size.y, 0);
+        CreateLine(size.x, segments, space, size.y, 0);
         logic = new Fibers.Fiber(Logic());
     }
 
@@ -57,7 +57,7 @@ public class TutorialDoubleJumpLine : GameElementTraits
 
     private void CreateLine(float width, int segments, float space, float height, float yPos)
     {
-        Rect atlasRect = atlas.GetSprite ("white").outer;
+        Rect atlasRect = atlas.GetSprite (spriteName).outer;
         if (atlas.coordinates == UIAtlas.Coordinates.Pixels) 
         {
             atlasRect.x /= atlas.texture.width;

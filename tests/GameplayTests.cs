@@ -205,6 +205,15 @@ public class GameplayTests
 		Assert.Contains("event: BallCageKeyCollected", output);
 		Assert.Contains("event: BallCageOpened", output);
 		Assert.Contains("result: level 4 complete", output);
+
+		// without the key the cage stays shut
+		Levels.Start(4);
+		TestWorld.Frames(60);
+		GameElement cage = Director.GameElementCache.Spawn(GameElementSettings.Id.BallCage, Player.Instance.transform.position);
+		TestWorld.Frames(5);
+		Assert.DoesNotContain(GameEventType.BallCageOpened, Levels.Events);
+		Assert.True(cage.GetComponentInChildren<BallCage>().cage.gameObject.activeSelf);
+		Assert.False(Player.Instance.IsDead);
 	}
 
 	[Fact]
@@ -307,7 +316,10 @@ public class GameplayTests
 		TestWorld.Frames(2);
 		Assert.Equal(GameSettings.gameSpeedMax, Director.Instance.GameDifficultySpeed);
 		TestWorld.Frames(100);
-		Assert.Equal(GameSettings.gameSpeedMin, Director.Instance.GameDifficultySpeed);
+		Assert.False(fever.IsActive);
+		Assert.Equal(Mathf.Lerp(GameSettings.gameSpeedMin, GameSettings.gameSpeedMax, Player.Instance.BestHeight / GameSettings.gameSpeedMaxAtHeight), Director.Instance.GameDifficultySpeed);
+		fever.StartFever();
+		Assert.Equal(2, Levels.Events.FindAll(t => t == GameEventType.FeverModeActivated).Count);
 		UICamera.CustomFadeColor = Color.white;
 		Game.Instance.EndGame();
 		Assert.Null(UICamera.CustomFadeColor);
@@ -352,6 +364,18 @@ public class GameplayTests
 		Assert.True(clock.normalPivot.activeSelf);
 		Assert.Single(Engine.FindActive("HUDHurryUp"));
 		Assert.False(boost.visible);
+
+		// the play ends while the icon slides out: the next play's icon still slides out
+		Game.Instance.EndGame();
+		Levels.Begin(2, BoostType.ExtraTime);
+		Game.Instance.ActiveBoosts.Clear();
+		TestWorld.Frames(2);
+		Game.Instance.EndGame();
+		Levels.Begin(2, BoostType.ExtraTime);
+		boost = Levels.Find<HUDBoostSlideIn>();
+		Game.Instance.ActiveBoosts.Clear();
+		TestWorld.Frames(30);
+		Assert.InRange(boost.height, 0f, 0.1f);
 	}
 
 	static List<float> Boxes()

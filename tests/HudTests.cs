@@ -43,6 +43,10 @@ public class HudTests
 		Engine.Touch(Vector2.zero);
 		TestWorld.Frames(2);
 		Assert.True(button.Off_Pivot.activeSelf);
+		button.gameObject.SetActiveRecursively(false);
+		button.gameObject.SetActiveRecursively(true);
+		TestWorld.Frames(1);
+		Assert.False(button.On_Pivot.activeSelf);
 		Engine.Touch(Vector2.zero);
 		TestWorld.Frames(2);
 		Assert.Single(Levels.Events.FindAll(t => t == GameEventType.DoubleJump));
@@ -85,6 +89,9 @@ public class HudTests
 		data.Clip.length = 1f;
 		sound.Sounds.Add(data);
 		Assert.True(sound.Play(1.2f).isPlaying);
+		AudioSource slow = sound.Play(0.5f);
+		TestWorld.Frames(45);
+		Assert.True(slow != null); // at half speed the 1 s clip plays for 2 s
 		Persistence.DisableSoundEffects = true;
 		Assert.False(sound.Play().isPlaying);
 		Persistence.DisableSoundEffects = false;

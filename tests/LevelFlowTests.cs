@@ -94,8 +94,8 @@ public class LevelFlowTests
 	{
 		MapTests.Saved(MapTests.Done(3, 1, 2, 3));
 		Random.seed = 4;
-		string output = TestWorld.Run("frames", "200", "tap", "4", "frames", "20", "tap", "ButtonPlay", "tilt", "0.3", "until", "MapLevelResultView", "frames", "90",
-			"tap", "ButtonClaim", "frames", "30");
+		string output = TestWorld.Run("frames", "200", "tap", "4", "frames", "20", "tap", "ButtonPlay", "tilt", "0.3", "frames", "192", "tilt", "-0.6", "frames", "28", "tilt", "0",
+			"frames", "30", "tilt", "0.6", "until", "MapLevelResultView", "frames", "90", "tap", "ButtonClaim", "frames", "30");
 		Assert.Contains("result: level 4 complete", output);
 		Assert.Equal(Last(output, "HUDMissionComplete: Text=\"Mission complete!\", Label=\"([\\d,]+)\""), Last(output, "Score=\"([\\d,]+)\""));
 		Assert.True(Director.OutfitDatabase.IsPresetUnlockedByID("Ninja"));

@@ -74,7 +74,7 @@ public class TutorialTests
 	{
 		TestWorld.Fresh();
 		TestWorld.Run("frames", "200", "tap", "1", "frames", "30", "tap", "ButtonPlay", "tilt", "0.3");
-		HUDFinger finger = GameEssientials.GameHUD.FingerHelper;
+		HUDFinger finger = Game.Instance.gameHUD.FingerHelper;
 		bool shown = false;
 		for (int i = 0; i < 600 && Player.Instance.BestHeight < 16; i++)
 		{
