@@ -58,6 +58,9 @@ public class AdBlockBannerController : MonoBehaviour
 
     public Vector2 AdjustWidthForScreenAspect()
     {
+        if (bannerCamera == null)
+            return referenceSize;
+
         float aspect     = this.bannerCamera.pixelRect.height / this.bannerCamera.pixelRect.width;
         float assetAspect = referenceSize.y / referenceSize.x;
 

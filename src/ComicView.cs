@@ -78,11 +78,11 @@ public class ComicStoryPart : MonoBehaviour
 				
 				for (int j = 0; j < quads.Length; j++)
 				{
-					 quads[j].color = Color.clear;
+					 quads[j].color = new Color (quads[j].color.r, quads[j].color.g, quads[j].color.b, 0);
 				}
 				for (int j = 0; j < labels.Length; j++)
 				{
-					 labels[j].color = Color.clear;
+					 labels[j].color = new Color (labels[j].color.r, labels[j].color.g, labels[j].color.b, 0);
 				}
 			}
 		}

@@ -25,6 +25,7 @@ public class CostumeButtonInMysteryBox : MonoBehaviour
         foreach(Vector3 p in tokenPositions)
         {
             UISprite s = (UISprite)Instantiate( OffIcon );
+            s.gameObject.active = true;
             s.transform.parent = OffIcon.transform.parent;
             s.transform.localPosition = p;
             s.transform.localScale = OffIcon.transform.localScale;

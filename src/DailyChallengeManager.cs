@@ -80,6 +80,14 @@ public class DailyChallengeManager {
 
 			}
 		}
+
+		int wordIndex = listOfWords.IndexOf(WordOfTheDay);
+		if(state.WordOfTheDayIndex != wordIndex)
+		{
+			state.WordOfTheDayIndex = wordIndex;
+			state.LettersCollected = 0;
+			SaveState();
+		}
 	}
 
 	void OnGameEvent(GameEvent e) {
@@ -185,7 +193,7 @@ public class DailyChallengeManager {
 		
 		if (newDate > currentDate)
 		{
-			if(!TodayIsCompleted)
+			if(state.LastDailyChallengeCompleted < currentDate)
 			{
 				state.NumDailyChallengesCompleted = 0;
 				SaveState();

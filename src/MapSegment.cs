@@ -11,6 +11,11 @@ public class MapSegment : UIScrollablePanelCell {
     private void OnDisable() {
         UnloadTexture();
     }
+    private void OnDestroy() {
+        if(material != null) {
+            Destroy(material);
+        }
+    }
     public override void AppearInPanel() {
         LoadTexture();
     }

@@ -55,7 +55,7 @@ public class MenuBackgroundInGame : View
 	public override void OnEnable()
 	{
 		blurredBackground.gameObject.SetActiveRecursively(false);
-		isVisible = true;
+		isVisible = false;
 		Director.ViewManager.OnViewFaded += HandleDirectorViewManagerOnViewFaded;		
 	}
 	

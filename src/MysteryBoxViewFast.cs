@@ -169,7 +169,7 @@ public class MysteryBoxViewFast : View
 		
 		prizeShimmer.gameObject.SetActiveRecursively(false);
 		
-		boxRoot.gameObject.active = false;
+		boxRoot.gameObject.active = true;
 		
 		yield return FiberAnimations.RotateTransform( 	
 			boxRoot.transform, 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Globalization;
 
 public class WatchVideoEarnDiamondsManager
 {
@@ -62,14 +63,14 @@ public class WatchVideoEarnDiamondsManager
     {
         set
         {
-            TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", value.ToString("yyyy-MM-dd HH:mm:ss"));
+            TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
         }
         get
         {
             var stamp = TactilePlayerPrefs.GetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", string.Empty);
             if (stamp.Length > 0)
             {
-                return DateTime.ParseExact(stamp, "yyyy-MM-dd HH:mm:ss", null);
+                return DateTime.ParseExact(stamp, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             // Return a long time ago, so the timer is not active.

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,13 @@ public class DailyChallengeTests
 		TestWorld.Fresh();
 		TestWorld.Boot();
 		return Director.DailyChallengeManager.WordOfTheDay.Length;
+	}
+
+	// The index of today's word, as the saved state holds it.
+	static int WordIndex()
+	{
+		Director.DailyChallengeManager.SaveState();
+		return int.Parse(Regex.Match(PlayerPrefs.GetString("DailyChallengeState"), "\"WordOfTheDayIndex\":(\\d+)").Groups[1].Value);
 	}
 
 	// A fresh player with level 2 open and this daily challenge state saved.
@@ -28,7 +36,13 @@ public class DailyChallengeTests
 	public void TheLastLetterOfTheWordCollectedInLevel2CompletesTheDayWithCoinsAndASlideIn()
 	{
 		int length = WordLength();
-		Saved("{\"LettersCollected\": " + (length - 1) + "}");
+		int word = WordIndex();
+		// letters of another day's word do not count for today's
+		Saved("{\"LettersCollected\": 2, \"WordOfTheDayIndex\": " + (word + 1) + "}");
+		TestWorld.Boot();
+		Assert.Equal(0, Director.DailyChallengeManager.LettersCollected);
+
+		Saved("{\"LettersCollected\": " + (length - 1) + ", \"WordOfTheDayIndex\": " + word + "}");
 		string output = TestWorld.Run("frames", "200", "tap", "2", "frames", "30", "tap", "ButtonPlay", "tilt", "0.5", "until", "MapLevelResultView");
 		Assert.Contains("view opened: HUDDailyLetter", output);
 		Assert.Contains("MissionNotifyView: Title=\"Daily Challenge\", Text=\"500 coins\"", output);

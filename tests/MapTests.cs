@@ -288,5 +288,11 @@ public class MapTests
 		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/ChallengesView"));
 		TestWorld.Frames(10);
 		Assert.True(inGame.IsVisible);
+		// enabled again, it starts hidden: the missions view fades its background in
+		inGame.gameObject.SetActiveRecursively(false);
+		inGame.gameObject.SetActiveRecursively(true);
+		FiberCtrl.Pool.Run(Director.ViewManager.ShowModalOverlayCr("UI/ChallengesView"));
+		TestWorld.Frames(10);
+		Assert.True(inGame.blurredBackground.gameObject.activeSelf);
 	}
 }

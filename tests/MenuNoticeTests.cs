@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using StandIn;
 using Xunit;
 
@@ -10,8 +11,10 @@ public class MenuNoticeTests
 	{
 		TestWorld.Fresh();
 		// a diamonds video was watched nearly an hour ago: the wait ends in a few seconds
-		TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", DateTime.UtcNow.AddSeconds(4 - 3600).ToString("yyyy-MM-dd HH:mm:ss"));
-		TestWorld.Boot();
+		TactilePlayerPrefs.SetSecuredString("WatchVideoEarnDiamondsManagerLastVideoShown", DateTime.UtcNow.AddSeconds(4 - 3600).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // a device on another calendar reads the same time
+		try { TestWorld.Boot(); } finally { CultureInfo.CurrentCulture = culture; }
 		MainMenuView menu = (MainMenuView)Director.ViewManager.TopView;
 		Assert.True(Director.WatchVideoEarnDiamondsManager.IsTimerActive());
 		Assert.Matches("^00:00:0[0-4]$", Director.WatchVideoEarnDiamondsManager.GetTimeLeftString());

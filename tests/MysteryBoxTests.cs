@@ -170,7 +170,10 @@ public class MysteryBoxTests
 			TestWorld.Frames(5);
 			Assert.Equal(0, Director.MysteryBoxManager.Count);
 			Assert.Equal("MysteryBoxView", Director.ViewManager.TopView.name);
-			TapBack();
+			Assert.True(UITap.TapNamed("BackCollider"));
+			TestWorld.Frames(3);
+			Assert.True(((MysteryBoxViewFast)Director.ViewManager.TopView).boxRoot.gameObject.activeSelf); // opening in sight
+			TestWorld.Frames(107);
 			TapBack();
 			Assert.Equal(750, Director.UserSettingsManager.Coins);
 			Assert.Equal("MainMenuView", Director.ViewManager.TopView.name);

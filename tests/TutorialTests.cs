@@ -33,6 +33,12 @@ public class TutorialTests
 	[Fact]
 	public void ATutorialLostToAFallStaysUnseenSoTheNextLaunchRunsItAgainWithoutTheStory()
 	{
+		// the first part, dismissed while it shows, fades out in its own colours
+		TestWorld.FirstLaunch();
+		TestWorld.Run("frames", "12", "tap", "Dismiss", "frames", "2");
+		foreach (UILabel label in ((ComicView)Director.ViewManager.TopView).storyParts[0].GetComponentsInChildren<UILabel>())
+			Assert.Equal(Color.white, new Color(label.color.r, label.color.g, label.color.b));
+
 		TestWorld.FirstLaunch();
 		string output = TestWorld.Run("frames", "12", "tap", "Dismiss", "frames", "2", "tap", "Dismiss", "frames", "30", "tap", "Dismiss",
 			"frames", "30", "tap", "Next", "tilt", "-1", "until", "MainMenuView");
@@ -49,7 +55,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheAlternateTutorialHasNoGoalsSoItOnlyMarksTheTutorialSeenAndADeathEndsIt()
+	public void TheAlternateTutorialGuidesThroughTheGoalsUnderItMarksTheTutorialSeenAndADeathEndsIt()
 	{
 		TestWorld.Fresh();
 		TestWorld.Run("frames", "200", "tap", "1", "frames", "30", "tap", "ButtonPlay", "frames", "30");
@@ -61,6 +67,23 @@ public class TutorialTests
 		TestWorld.Frames(40);
 		Assert.True(Persistence.HasSeenTutorial);
 		Assert.True(tutorial.Done);
+
+		// goals under the tutorial's object are its steps, lowest first
+		GameObject steps = new GameObject("TutorialAlternate");
+		steps.active = false;
+		foreach (float y in new[] { 900f, 0f })
+		{
+			TutorialGoal goal = new GameObject("Goal").AddComponent<TutorialGoal>();
+			goal.goalText = "Goal at " + y;
+			goal.transform.parent = steps.transform;
+			goal.transform.position = new Vector3(0f, y, 0f);
+		}
+		steps.AddComponent<TutorialAlternate>();
+		steps.active = true;
+		TestWorld.Frames(70);
+		Assert.Equal("Goal at 0", Game.Instance.gameHUD.guidingOverlay.goalText.text);
+		Assert.False(steps.GetComponent<TutorialAlternate>().Done);
+		steps.GetComponent<TutorialAlternate>().CleanUp();
 
 		tutorial = new GameObject("TutorialAlternate").AddComponent<TutorialAlternate>();
 		GameEventManager.Instance.OnGameEvent += tutorial.HandleGameEvent;
