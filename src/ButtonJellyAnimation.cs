@@ -36,13 +36,20 @@ public class ButtonJellyAnimation : MonoBehaviour
 		float time = 0;
 		while (true)
 		{
-			float scaleY = scale * Mathf.Sin ( (time*5 * wobbleSpeed) + 180 + random);
+			float scaleY = scale * Mathf.Sin ( (time*5 * wobbleSpeed) + Mathf.PI + random);
 			float scaleX = scale * Mathf.Sin ( (time*5 * wobbleSpeed) + random);
 			
 			gameObject.transform.localScale = new Vector3 ( scaleX + startScaleX, scaleY + startScaleY, 1);		
 			time += Director.Instance.DeltaRealTime;
 
 			yield return null;
+		}
+	}
+
+	void OnEnable() {
+		if(myFiber != null)
+		{
+			myFiber = new Fibers.Fiber(buttonAnimation());
 		}
 	}
 

@@ -86,7 +86,7 @@ public static class JsonSerializer
 		if (result is IDictionary)
 		{
 			foreach (DictionaryEntry entry in table)
-				((IDictionary)result)[entry.Key] = FromPlain(entry.Value, arguments[arguments.Length - 1]);
+				((IDictionary)result)[FromPlain(entry.Key, arguments[0])] = FromPlain(entry.Value, arguments[arguments.Length - 1]);
 		}
 		else if (result is IList)
 		{

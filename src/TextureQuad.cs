@@ -118,7 +118,7 @@ public class TextureQuad : MonoBehaviour {
         int columnCount = sheetColumns;
         
         int count = NumImagesInSheet;
-        int index = Mathf.Min(mIndexInSheet, count);
+        int index = Mathf.Min(mIndexInSheet, count - 1);
         
         int column = index % columnCount;
         int row = (rowCount - 1) - index / columnCount;
@@ -176,7 +176,7 @@ public class TextureQuad : MonoBehaviour {
         int columnCount = sheetColumns;
         
         int count = NumImagesInSheet;
-        int index = Mathf.Min(mIndexInSheet, count);
+        int index = Mathf.Min(mIndexInSheet, count - 1);
         
         int column = index % columnCount;
         int row = (rowCount - 1) - index / columnCount;

@@ -52,7 +52,7 @@ public class UIContainerScreenAdjust : MonoBehaviour
 
     public void ForceScreenChange(Vector2 setLogicalSize)
     {
-        LogicalSize = setLogicalSize;
+        ReferenceSize = setLogicalSize;
         OnScreenSizeChanged(new Vector2(lastScreenWidth, lastScreenHeight));
     }
 

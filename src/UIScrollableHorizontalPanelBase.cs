@@ -272,7 +272,7 @@ public class UIScrollableHorizontalPanelBase : UIContainer
 		if (CustomScrollLogic != null)
 			CustomScrollLogic(ref scrollOffset, dragging);
 
-        if (this.speed.sqrMagnitude > 0)
+        if (this.speed.sqrMagnitude > 0 || scrollOffset != actualScrollOffset)
         {
             actualScrollOffset = scrollOffset;
 

@@ -215,9 +215,9 @@ public class UIScrollablePanelBase : UIContainer
 
     protected void DestroyObjectsOnScrollRoot()
     {
-        while (ScrollRoot.childCount > 0)
+        for (int i = ScrollRoot.childCount - 1; i >= 0; i--)
         {
-            GameObject.DestroyObject(ScrollRoot.GetChild(0).gameObject);
+            GameObject.DestroyObject(ScrollRoot.GetChild(i).gameObject);
         }
     }
 }

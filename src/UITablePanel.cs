@@ -318,6 +318,7 @@ public class UITablePanel : UIContainer
 			{
 				/* Create the section background and title, do the rows in one call later */
 				UITableSection backg = (UITableSection) Instantiate( sectionBackground );
+				backg.gameObject.SetActiveRecursively( true );
 				if( backg.rightButton != null )
 				{
 					backg.rightButton.gameObject.SetActiveRecursively( sec.buttonActive );
@@ -534,6 +535,9 @@ public class UITablePanel : UIContainer
 		}
 		
 		if( rebuild )
+		{
+			rebuild = false;
 			Reload();
+		}
 	}
 }

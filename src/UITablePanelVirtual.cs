@@ -105,6 +105,7 @@ public class UITablePanelVirtual : UIScrollablePanelBase
 				}
 
 				startY -= numRows * rowHeight;
+				startY -= sectionBottomPadding;
 				sec.height = startY - sec.startOffset;
 			}
 		}

@@ -84,6 +84,8 @@ public class ViewManager : MonoBehaviour
 		Vector3 scale = view.transform.localScale;
 		if (mode == TransitionMode.Scale)
 			yield return FiberAnimations.ScaleTransform(view.transform, Vector3.zero, scale, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f), TransitionDuration);
+		if (!overlayStack.Contains(view))
+			yield break; // removed by RemoveAllFromOverlayStack
 		view.SendMessage("ViewAppear", SendMessageOptions.DontRequireReceiver);
 		if (OnViewTransitioned != null)
 			OnViewTransitioned(this, TransitionType.ViewDidAppear, view);

@@ -222,6 +222,14 @@ public class MapTests
 		Assert.True(pages[0].gameObject.activeSelf);
 		Assert.False(pages[1].gameObject.activeSelf);
 		Assert.NotNull(pages[0].textureQuad.renderer.material.mainTexture);
+
+		// pulled past its left end and then pressed, it still goes back to that end
+		TestWorld.Fresh();
+		TestWorld.Run("frames", "200", "drag", "Map", "600", "0");
+		UITap.Press(MapMenu.Instance.panel.gameObject);
+		UITap.Release(MapMenu.Instance.panel.gameObject);
+		TestWorld.Frames(60);
+		Assert.Equal(-1.6f, MapMenu.Instance.panel.ScrollRoot.localPosition.x, 1);
 	}
 
 	[Fact]
