@@ -129,14 +129,14 @@ public static class Analytics {
     {
         GameAnalyticsAndroid.NewDesignEvent( "Continue:FreeUsed" );
 
-        if ( ContinuesUsed < 25 )
+        if ( FreeContinuesUsed < 25 )
         {
-            ContinuesUsed++;
-            if ( GetOneTimeEventSent( "ContinueFreeUsed" + ContinuesUsed ) == false )
+            FreeContinuesUsed++;
+            if ( GetOneTimeEventSent( "ContinueFreeUsed" + FreeContinuesUsed ) == false )
             {
-                SetOneTimeEventSent( "ContinueFreeUsed" + ContinuesUsed );
+                SetOneTimeEventSent( "ContinueFreeUsed" + FreeContinuesUsed );
 
-                GameAnalyticsAndroid.NewDesignEvent( string.Format( "Continue:FreeUsed:{0:00}", ContinuesUsed ), TotalRuns );
+                GameAnalyticsAndroid.NewDesignEvent( string.Format( "Continue:FreeUsed:{0:00}", FreeContinuesUsed ), TotalRuns );
             }
         }
     }
@@ -320,6 +320,19 @@ public static class Analytics {
         set
         {
             TactilePlayerPrefs.SetInt( "ContinuesUsed", value );
+        }
+    }
+
+    private static int FreeContinuesUsed
+    {
+        get
+        {
+            return TactilePlayerPrefs.GetInt( "FreeContinuesUsed", 0 );
+        }
+
+        set
+        {
+            TactilePlayerPrefs.SetInt( "FreeContinuesUsed", value );
         }
     }
 
