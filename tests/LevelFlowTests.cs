@@ -2,8 +2,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Playing a level from the map: start, death and continue, finish, restart, the result and sharing
-// (jobs C.1, C.20-C.22, E.1-E.2), and the texts, data and lookups they use (K.1, M.1-M.4).
+// Playing a level from the map: start, death and continue, finish, restart, the result and sharing,
+// and the texts, data and lookups they use.
 public class LevelFlowTests
 {
 	static string Last(string output, string pattern)

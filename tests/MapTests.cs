@@ -4,7 +4,7 @@ using UnityEngine;
 using StandIn;
 using Xunit;
 
-// Start-up, the map and its menus (jobs A.1-A.3, B.1-B.10).
+// Start-up, the map and its menus.
 public class MapTests
 {
 	// A fresh start whose saved prefs hold these int values, e.g. "\"Lives\": 1".
