@@ -45,21 +45,21 @@ public class Spline : MonoBehaviour
 
 	public float ConvertNormalizedParameterToDistance (float param)
 	{
-		float[] length = Lengths(Points());
-		int last = length.Length - 1;
+		float[] lengths = Lengths(Points());
+		int last = lengths.Length - 1;
 		if (last == 0) return 0f;
 		float f = Mathf.Clamp01(param) * last;
 		int i = Mathf.Min((int)f, last - 1);
-		return length[i] + (length[i + 1] - length[i]) * (f - i);
+		return lengths[i] + (lengths[i + 1] - lengths[i]) * (f - i);
 	}
 
 	public float ConvertDistanceToNormalizedParameter (float distance)
 	{
-		float[] length = Lengths(Points());
-		int last = length.Length - 1;
+		float[] lengths = Lengths(Points());
+		int last = lengths.Length - 1;
 		if (last == 0 || distance <= 0f) return 0f;
 		for (int i = 1; i <= last; ++i)
-			if (length[i] >= distance) return (i - 1 + (distance - length[i - 1]) / (length[i] - length[i - 1])) / last;
+			if (lengths[i] >= distance) return (i - 1 + (distance - lengths[i - 1]) / (lengths[i] - lengths[i - 1])) / last;
 		return 1f;
 	}
 
@@ -75,15 +75,15 @@ public class Spline : MonoBehaviour
 	static float[] Lengths (Vector3[] points)
 	{
 		int count = points.Length < 2 ? 0 : (points.Length - 1) * SamplesPerGap;
-		float[] length = new float[count + 1];
+		float[] lengths = new float[count + 1];
 		Vector3 prev = points.Length > 0 ? points[0] : Vector3.zero;
 		for (int i = 1; i <= count; ++i)
 		{
 			Vector3 next = Evaluate(points, (float)i / count, false);
-			length[i] = length[i - 1] + (next - prev).magnitude;
+			lengths[i] = lengths[i - 1] + (next - prev).magnitude;
 			prev = next;
 		}
-		return length;
+		return lengths;
 	}
 
 	// Position (or derivative) of the Catmull-Rom segment that holds param; the end nodes are repeated.

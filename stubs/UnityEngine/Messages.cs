@@ -35,18 +35,18 @@ namespace UnityEngine
 		internal static bool Send(object target, string name, object value, bool hasValue)
 		{
 			Entry[] entries = Find(target.GetType(), name);
-			MethodInfo none = null;
+			MethodInfo parameterless = null;
 			foreach (Entry e in entries)
 			{
-				if (e.Param == null) { if (none == null) none = e.Method; }
+				if (e.Param == null) { if (parameterless == null) parameterless = e.Method; }
 				else if (hasValue && (value == null ? !e.Param.IsValueType || Nullable.GetUnderlyingType(e.Param) != null : e.Param.IsInstanceOfType(value)))
 				{
 					Invoke(e.Method, target, new object[] { value });
 					return true;
 				}
 			}
-			if (none == null) return false;
-			Invoke(none, target, null);
+			if (parameterless == null) return false;
+			Invoke(parameterless, target, null);
 			return true;
 		}
 
