@@ -18,12 +18,12 @@ public class AnimatedHUDStar : MonoBehaviour
         }
 
         float elapsed = 0f;
-        float DURATION = UnityEngine.Random.Range(0.2f, 0.5f);
+        float duration = UnityEngine.Random.Range(0.2f, 0.5f);
         float modifier = UnityEngine.Random.value * .5f;
 
-        while (elapsed < DURATION)
+        while (elapsed < duration)
         {
-            var factor = (elapsed / DURATION);
+            var factor = (elapsed / duration);
             factor = factor * factor;
             transform.position = Vector3.Lerp(start, end, factor) + Vector3.left * Mathf.Sin(factor * -3.14f) * modifier;
             elapsed += Time.deltaTime;

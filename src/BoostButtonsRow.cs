@@ -21,20 +21,19 @@ public class BoostButtonsRow : MonoBehaviour
 		var boosts = Director.MapLevelDatabase.GetMetaDataFromId( mapLevel.id ).boosts;
         for(int i = 0; i < 2; i++)
 		{
-			Instantiator e = boostButtons[i];
-			var button = e.GetInstance<BoostButton>();
+			Instantiator instantiator = boostButtons[i];
+			var button = instantiator.GetInstance<BoostButton>();
 			button.buttonRow = this;
 
-			var use = i < boosts.Count;
-			if(use)
+			if(i < boosts.Count)
 			{
-				e.gameObject.SetActive(true);
+				instantiator.gameObject.SetActive(true);
 				var boostItem = Director.ConfigurationManager.Config.GetBoostItemFromType(boosts[i]);
 				button.Initialize(boostItem);
 			}
 			else
 			{
-				e.gameObject.SetActive(false);
+				instantiator.gameObject.SetActive(false);
 			}
 		}
 
@@ -83,14 +82,14 @@ public class BoostButtonsRow : MonoBehaviour
 
     public int GetNumSelected()
     {
-        int num = 0;
+        int selectedCount = 0;
         for (int i = 0; i < 2; i++)
         {
             BoostButton boost = boostButtons[i].GetInstance<BoostButton>();
             if (boost.gameObject.activeSelf && boost.Selected && boost.Item != null)
-                num++;
+                selectedCount++;
         }
-        return num;
+        return selectedCount;
     }
 
     public IEnumerable<BoostButton> GetSelectedBoostButtons()
@@ -105,16 +104,16 @@ public class BoostButtonsRow : MonoBehaviour
 
     BoostButton GetRandomUnselectedBoostButton()
     {
-        int num = 0;
+        int unselectedCount = 0;
         for (int i = 0; i < 2; i++)
         {
             BoostButton boost = boostButtons[i].GetInstance<BoostButton>();
             if (boost.gameObject.activeSelf && !boost.Selected && boost.Item != null)
-                num++;
+                unselectedCount++;
         }
-        if(num > 0)
+        if(unselectedCount > 0)
         {
-            int n = Random.Range(0, num);
+            int n = Random.Range(0, unselectedCount);
             int it = 0;
             for(int i = 0; i < 2; i++)
             {
@@ -149,9 +148,9 @@ public class BoostButtonsRow : MonoBehaviour
 
     void UpdateFreeButton(bool allowChangeActive)
     {
-        BoostButtonFree Free = boostButtons[2].GetInstance<BoostButtonFree>();
-        Free.buttonRow = this;
-        Free.UpdateUI(ShouldShowFreeButton);
+        BoostButtonFree freeButton = boostButtons[2].GetInstance<BoostButtonFree>();
+        freeButton.buttonRow = this;
+        freeButton.UpdateUI(ShouldShowFreeButton);
         if (allowChangeActive)
         {
             boostButtons[2].gameObject.SetActive(ShouldShowFreeButton);

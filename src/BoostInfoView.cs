@@ -10,8 +10,7 @@ public class BoostInfoView : View {
 		var boosts = Director.MapLevelDatabase.GetMetaDataFromId( mapLevel.id ).boosts;
 		for(int i = 0; i < 3; i++)
 		{
-			var use = i < boosts.Count;
-			if(use)
+			if(i < boosts.Count)
 			{
 				var cell = cells[i].GetInstance<BoostInfoCell>();
 				var boostItem = Director.ConfigurationManager.Config.GetBoostItemFromType(boosts[i]);

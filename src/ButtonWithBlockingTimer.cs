@@ -27,8 +27,8 @@ public class ButtonWithBlockingTimer : MonoBehaviour
 	{
 		get
 		{
-			float num = Time.realtimeSinceStartup - realTimeWhenConfigured;
-			return timerBlocksForSeconds - num;
+			float secondsSinceConfigured = Time.realtimeSinceStartup - realTimeWhenConfigured;
+			return timerBlocksForSeconds - secondsSinceConfigured;
 		}
 	}
 
@@ -36,8 +36,8 @@ public class ButtonWithBlockingTimer : MonoBehaviour
 	{
 		get
 		{
-			float num = Time.realtimeSinceStartup - realTimeWhenTimerShown;
-			return 2f - num;
+			float secondsSinceTimerShown = Time.realtimeSinceStartup - realTimeWhenTimerShown;
+			return timerShownForSecondsWhenButtonPressed - secondsSinceTimerShown;
 		}
 	}
 
@@ -52,12 +52,12 @@ public class ButtonWithBlockingTimer : MonoBehaviour
 
 	private void UpdateButtons()
 	{
-		bool flag = RemainingSecondsWithTimerBlock <= 0f || RemainingSecondsWithTimerShown <= 0f;
-		timer.SetActiveRecursively(!flag);
-		normal.SetActiveRecursively(flag);
+		bool showNormal = RemainingSecondsWithTimerBlock <= 0f || RemainingSecondsWithTimerShown <= 0f;
+		timer.SetActiveRecursively(!showNormal);
+		normal.SetActiveRecursively(showNormal);
 		if (normalCheckmark != null)
 		{
-			normalCheckmark.gameObject.SetActiveRecursively(flag && NormalCheckmarkEnabled);
+			normalCheckmark.gameObject.SetActiveRecursively(showNormal && NormalCheckmarkEnabled);
 		}
 	}
 

@@ -99,8 +99,8 @@ public class MapLevelDotRescueGate : MapLevelDot
             return;
         }
 
-        MapLevel.PersistableState level = Director.MapLevelDatabase.GetMapLevelState(mapLevel);
-        int numStars = level.missionComplete ? mapLevel.GetStarsFromScore(level.bestScore) : 0;
+        MapLevel.PersistableState state = Director.MapLevelDatabase.GetMapLevelState(mapLevel);
+        int numStars = state.missionComplete ? mapLevel.GetStarsFromScore(state.bestScore) : 0;
 
         for (var i = 0; i < this.stars.Length; i++)
         {

@@ -96,13 +96,13 @@ public class MapLevelDotSideQuest : MapLevelDot
                     id /= 1000;
                 }
 
-                var i = t.GetComponentInChildren<Instantiator>();
-                if (i != null && i.GetInstance<MapLevelDot>() != null)
+                var instantiator = t.GetComponentInChildren<Instantiator>();
+                if (instantiator != null && instantiator.GetInstance<MapLevelDot>() != null)
                 {
-                    var c = i.GetInstance<MapLevelDot>();
-                    if (c != this && c.LevelId == id)
+                    var dot = instantiator.GetInstance<MapLevelDot>();
+                    if (dot != this && dot.LevelId == id)
                     {
-                        Gizmos.DrawLine(i.transform.position, this.Instantiator.transform.position);
+                        Gizmos.DrawLine(instantiator.transform.position, this.Instantiator.transform.position);
                     }
                 }
             }

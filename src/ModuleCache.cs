@@ -73,7 +73,7 @@ public class ModuleCache : MonoBehaviour {
         int moduleID = GetModuleIdentifier(rank, moduleIndex);
         SerializedModule module = serializedModulesByIdentifier[moduleID];
 
-        moduleInfo.module = (SerializedModule)module; // Always reference the module we're using
+        moduleInfo.module = module; // Always reference the module we're using
 
         if (!module.Active) {
             // This is now the module, set as active as well as module position
@@ -269,8 +269,7 @@ public class ModuleCache : MonoBehaviour {
     }
 
     UnityEngine.Object TimedResourcesLoad(string path, ref float time) {
-        UnityEngine.Object ret = Resources.Load(path);
-        return ret;
+        return Resources.Load(path);
     }
 
     public IEnumerator LoadAsync() {
@@ -381,11 +380,11 @@ public class ModuleCache : MonoBehaviour {
     }
 
     public int GetRandomUnloadedModuleIndexAtRank(int rank) {
-        int num = GetModulesAtRank(rank);
-        int idx = UnityEngine.Random.Range(0, num);
+        int moduleCount = GetModulesAtRank(rank);
+        int idx = UnityEngine.Random.Range(0, moduleCount);
         int triedLookups = 0;
-        while (IsModuleLoaded(rank, idx) && triedLookups < num) {
-            idx = (idx + 1) % num;
+        while (IsModuleLoaded(rank, idx) && triedLookups < moduleCount) {
+            idx = (idx + 1) % moduleCount;
             triedLookups += 1;
         }
         return idx;

@@ -70,13 +70,13 @@ public class MovingPlatform : Platform
         platform.transform.position += pos;
         PlatformCollider.center += pos;
 
-        Vector3 isLp = leftEndPoint.transform.localPosition;
-        isLp.x = length + 0.5f;
-        leftEndPoint.transform.localPosition = isLp;
+        Vector3 endPointPosition = leftEndPoint.transform.localPosition;
+        endPointPosition.x = length + 0.5f;
+        leftEndPoint.transform.localPosition = endPointPosition;
 
-        isLp = rightEndPoint.transform.localPosition;
-        isLp.x = -length - 0.5f;
-        rightEndPoint.transform.localPosition = isLp;
+        endPointPosition = rightEndPoint.transform.localPosition;
+        endPointPosition.x = -length - 0.5f;
+        rightEndPoint.transform.localPosition = endPointPosition;
     }
 
     public override void OnBallLanded(Player p)

@@ -109,9 +109,7 @@ public class MysteryBoxManager
             lottery.Add(RarityWeightedChance(Rarity.Rare), new BoxPrize() { prizeType = BoxPrizeType.Lives, title = "Lives", amount = 3 });
         }
 
-		BoxPrize p = lottery.PickRandomItem();
-
-		return p;
+		return lottery.PickRandomItem();
 	}
 
 	private BoxPrize DefaultPrizeIfNoOutfitToken()
@@ -132,24 +130,24 @@ public class MysteryBoxManager
 			}
 		}
 
-		foreach (OutfitItem skin in Director.OutfitDatabase.frontOutfits)
+		foreach (OutfitItem item in Director.OutfitDatabase.frontOutfits)
 		{
-			OutfitDatabase.ItemState itemState = Director.OutfitDatabase.State.GetItemStateByID(skin.ID);
-			OutfitDatabase.OutfitPreset preset = Director.OutfitDatabase.GetOutfitFromItem(skin);
+			OutfitDatabase.ItemState itemState = Director.OutfitDatabase.State.GetItemStateByID(item.ID);
+			OutfitDatabase.OutfitPreset preset = Director.OutfitDatabase.GetOutfitFromItem(item);
 
 			if (preset != null && preset.IsAvailableInMysteryBox && !itemState.isCollected)
 			{
-				lottery.Add(RarityWeightedChance(Rarity.Rare), new BoxPrize() { amount = 1, outfitID = skin.ID, title = skin.name });
+				lottery.Add(RarityWeightedChance(Rarity.Rare), new BoxPrize() { amount = 1, outfitID = item.ID, title = item.name });
 			}
 		}
-		foreach (OutfitItem skin in Director.OutfitDatabase.topOutfits)
+		foreach (OutfitItem item in Director.OutfitDatabase.topOutfits)
 		{
-			OutfitDatabase.ItemState itemState = Director.OutfitDatabase.State.GetItemStateByID(skin.ID);
-			OutfitDatabase.OutfitPreset preset = Director.OutfitDatabase.GetOutfitFromItem(skin);
+			OutfitDatabase.ItemState itemState = Director.OutfitDatabase.State.GetItemStateByID(item.ID);
+			OutfitDatabase.OutfitPreset preset = Director.OutfitDatabase.GetOutfitFromItem(item);
 
 			if (preset != null && preset.IsAvailableInMysteryBox && !itemState.isCollected)
 			{
-				lottery.Add(RarityWeightedChance(Rarity.Rare), new BoxPrize() { amount = 1, outfitID = skin.ID, title = skin.name });
+				lottery.Add(RarityWeightedChance(Rarity.Rare), new BoxPrize() { amount = 1, outfitID = item.ID, title = item.name });
 			}
 		}
 	}
@@ -163,8 +161,7 @@ public class MysteryBoxManager
 			if (!outfit.IsAvailableInMysteryBox)
 				continue;
 
-			float c = RarityWeightedChance(Rarity.Common);
-			lottery.Add(c, new BoxPrize() { prizeType = BoxPrizeType.OutfitToken, title = outfit.skin.name, outfitID = outfit.ID });
+			lottery.Add(RarityWeightedChance(Rarity.Common), new BoxPrize() { prizeType = BoxPrizeType.OutfitToken, title = outfit.skin.name, outfitID = outfit.ID });
 		}
 
 		return lottery.PickRandomItem();

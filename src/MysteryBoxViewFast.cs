@@ -62,7 +62,7 @@ public class MysteryBoxViewFast : View
 		
 		if (param is MysteryBoxManager.BoxType)
 		{
-			parameters = new MysteryBoxViewParameters((MysteryBoxManager.BoxType)(int)param, null);
+			parameters = new MysteryBoxViewParameters((MysteryBoxManager.BoxType)param, null);
 		}
 		else if (param is MysteryBoxViewParameters)
 		{
@@ -229,7 +229,7 @@ public class MysteryBoxViewFast : View
 	
 	private IEnumerator AnimateOther(MysteryBoxManager.BoxPrize prize)
 	{
-		var prizeObject = (Transform)null;
+		Transform prizeObject = null;
 		
 		switch (prize.prizeType)
 		{
@@ -316,17 +316,17 @@ public class MysteryBoxViewFast : View
 	
 	private GameObject InstantiateItemMeshAndAttachToRoot(string ID, Transform pivot)
 	{
-		var itemPrefab = Director.OutfitDatabase.InstantiateObjectByItemID(ID);
-		var bounds = MathUtils.GetObjectBounds(itemPrefab);
-		var offset = bounds.Center - itemPrefab.transform.position;
+		var itemObject = Director.OutfitDatabase.InstantiateObjectByItemID(ID);
+		var bounds = MathUtils.GetObjectBounds(itemObject);
+		var offset = bounds.Center - itemObject.transform.position;
 		
-		itemPrefab.transform.position = pivot.position - offset;
+		itemObject.transform.position = pivot.position - offset;
 		
-		itemPrefab.transform.parent = pivot;
-		itemPrefab.transform.localRotation = Quaternion.Euler(-90, 180, 0);
-		itemPrefab.transform.localScale = Vector3.one;
+		itemObject.transform.parent = pivot;
+		itemObject.transform.localRotation = Quaternion.Euler(-90, 180, 0);
+		itemObject.transform.localScale = Vector3.one;
 		
-		UIUtility.SetGameObjectLayerRecursively(itemPrefab.transform, gameObject.layer);
+		UIUtility.SetGameObjectLayerRecursively(itemObject.transform, gameObject.layer);
 		
 		var scale = 1.2f / bounds.MaxAxisSize;
 		if (scale > 2f)
@@ -336,7 +336,7 @@ public class MysteryBoxViewFast : View
 		
 		pivot.localScale = Vector3.one * scale;
 		
-		return itemPrefab;
+		return itemObject;
 	}
 	
 	private IEnumerator AnimateItem(MysteryBoxManager.BoxPrize prize)

@@ -163,11 +163,11 @@ public class Pickup : GameElementTraits
 
 public struct PickupParameters
 {
-    public PickupParameters (float c, float d, int l)
+    public PickupParameters (float chance, float duration, int playerLevelRequired)
     {
-        this.chance = c;
-        this.duration = d;
-        this.playerLevelRequired = l;
+        this.chance = chance;
+        this.duration = duration;
+        this.playerLevelRequired = playerLevelRequired;
     }
 
     public float chance;

@@ -14,12 +14,12 @@ public class TutorialAlternate : MonoBehaviour
     
     void Awake ()
     {
-        SerializedModule module = Director.ModuleCache.SerializedModulesByIdentifier [Director.ModuleCache.GetModuleIdentifier(98, 0)];
+        SerializedModule module = Director.ModuleCache.SerializedModulesByIdentifier [Director.ModuleCache.GetModuleIdentifier(ModuleCache.TUTORIAL_MODULE_RANK, 0)];
 
-        foreach(var goal in module.serializedGameElements)
+        foreach(var element in module.serializedGameElements)
         {
-            if(goal.gameElementId == GameElementSettings.Id.PlayerStart)
-                playerStarts.Add(goal.Position);
+            if(element.gameElementId == GameElementSettings.Id.PlayerStart)
+                playerStarts.Add(element.Position);
         }
         
         tutorialGoals.AddRange(GetComponentsInChildren<TutorialGoal>());

@@ -83,7 +83,7 @@ public class TutorialDoubleJumpLine : GameElementTraits
 
         float x = 0f;
         int vertexIndex = 0;
-        int triendich = 0;
+        int triangleIndex = 0;
         for (int i = 0; i < segments; i++) 
         {
             // Randomize height
@@ -100,13 +100,13 @@ public class TutorialDoubleJumpLine : GameElementTraits
             uvs[vertexIndex+2] = new Vector2(atlasRect.xMax, atlasRect.yMax);
             uvs[vertexIndex+3] = new Vector2(atlasRect.xMin, atlasRect.yMax);
             
-            triangles[triendich++] = vertexIndex;
-            triangles[triendich++] = vertexIndex + 2;
-            triangles[triendich++] = vertexIndex + 1;
+            triangles[triangleIndex++] = vertexIndex;
+            triangles[triangleIndex++] = vertexIndex + 2;
+            triangles[triangleIndex++] = vertexIndex + 1;
             
-            triangles[triendich++] = vertexIndex;
-            triangles[triendich++] = vertexIndex + 3;
-            triangles[triendich++] = vertexIndex + 2;
+            triangles[triangleIndex++] = vertexIndex;
+            triangles[triangleIndex++] = vertexIndex + 3;
+            triangles[triangleIndex++] = vertexIndex + 2;
             
             x += segmentWidth + space;
             vertexIndex += 4;

@@ -307,9 +307,9 @@ public class UIScrollableHorizontalPanelBase : UIContainer
 
             if (!contIsIn && cont.gameObject.active)
             {
-                var e = cont.GetComponent<UIScrollablePanelCell>();
-                if (e != null)
-                    e.DisappearFromPanel();
+                var cell = cont.GetComponent<UIScrollablePanelCell>();
+                if (cell != null)
+                    cell.DisappearFromPanel();
 
                 cont.gameObject.active = false;
 
@@ -318,9 +318,9 @@ public class UIScrollableHorizontalPanelBase : UIContainer
             }
             else if (contIsIn && !cont.gameObject.active)
             {
-                var e = cont.GetComponent<UIScrollablePanelCell>();
-                if (e != null)
-                    e.AppearInPanel();
+                var cell = cont.GetComponent<UIScrollablePanelCell>();
+                if (cell != null)
+                    cell.AppearInPanel();
 
                 cont.gameObject.active = true;
 
