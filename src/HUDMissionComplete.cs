@@ -68,7 +68,7 @@ public class HUDMissionComplete : View
 
 		if(secondsLeft <= 0) { secondsLeft = 1; }
 
-		int startScore		= (int)session.BasePoints;
+		int startScore		= session.BasePoints;
 		int endScore 		= session.FullPoints;
 		int deltaScore		= endScore-startScore;
 
@@ -97,7 +97,7 @@ public class HUDMissionComplete : View
 		yield return FiberHelper.Compound
 		(
 			MoveClock(clock, startProgress, endProgress, duration, clockMoveCurve),
-			CountNumberLabel(secondsLabel, 0, secondsLeft, duration, true, "{0}s x "+200.ToString()),
+			CountNumberLabel(secondsLabel, 0, secondsLeft, duration, true, "{0}s x "+MapLevelSession.BONUS_POINTS_PER_SECOND.ToString()),
 			PopThings(secondsLabel.transform, Vector3.zero, secondsLabel.transform.localScale, secondsLeft, duration, PopCurve),
 			PopThings(clock.pivot.transform, Vector3.zero, clock.pivot.transform.localScale, secondsLeft, duration, PopCurve)
 		);
@@ -179,7 +179,7 @@ public class HUDMissionComplete : View
 		float timer = 0f;
 		while(true)
 		{
-			int number = Mathf.CeilToInt(Mathf.Lerp((float)source, (float)dest, Mathf.Clamp01(timer / duration)));
+			int number = Mathf.CeilToInt(Mathf.Lerp(source, dest, Mathf.Clamp01(timer / duration)));
 
 			label.text = string.Format(format, (!useThousandSeparator ? number.ToString() : PointsSystem.FormatScore(number)));
 

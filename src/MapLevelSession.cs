@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MapLevelSession
 {
-	const int BONUS_POINTS_PER_SECOND = 200;
+	public const int BONUS_POINTS_PER_SECOND = 200;
 
 	public MapLevel Level { get; private set; }
 	public int BasePoints { get; private set; }

@@ -3,7 +3,7 @@
 /// </summary>
 public static class ThemeManager
 {
-	public static string ActiveTheme { get; private set; } = "Forest";
+	public static string ActiveTheme { get; private set; } = MapLevelDatabase.DEFAULT_THEME;
 
 	public static void SetActiveTheme(string theme)
 	{

@@ -1,6 +1,5 @@
 using System.Collections;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -23,10 +22,10 @@ public class Tutorial : MonoBehaviour
 
     private static  ModuleController.RankAndIndex GetTutorialModule(string name)
     {
-        int rank = 98;
+        int rank = ModuleCache.TUTORIAL_MODULE_RANK;
         int id = Director.ModuleCache.GetIdentifierForModuleScene(name, rank);
         int index = Director.ModuleCache.GetModuleIndexFromIdentifier(id);
-        return new ModuleController.RankAndIndex(98, index);
+        return new ModuleController.RankAndIndex(rank, index);
     }
     
     private void Awake()
