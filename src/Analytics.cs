@@ -226,7 +226,7 @@ public static class Analytics {
         string completed = mapLevelSession.IsMissionComplete ? "Complete" : "Failed";
         GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Height", mapLevelSession.Level.id, completed), (float)(int)sessionData.bestHeight);
         GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Score", mapLevelSession.Level.id,completed), (float)mapLevelSession.FullPoints);
-        GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Time", mapLevelSession.Level.id, completed), (float)sessionData.secondsPlayed);
+        GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Time", mapLevelSession.Level.id, completed), sessionData.secondsPlayed);
         GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Coins", mapLevelSession.Level.id, completed), (float)sessionData.coinsCollected);
         GameAnalyticsAndroid.NewDesignEvent(string.Format("Level:{0:000}:{1}:Continues", mapLevelSession.Level.id, completed), (float)sessionData.retriesBought);
 

@@ -363,8 +363,7 @@ public class CharacterSlider : MonoBehaviour
 	
 	private void Move(int delta)
 	{
-		float to = (int)(Mathf.RoundToInt(Position) + delta);
-		target = to;
+		target = Mathf.RoundToInt(Position) + delta;
 		velocity = 0;
 	}
 	

@@ -123,8 +123,7 @@ public class DailyChallengeManager {
 	{
 		get
 		{
-			var stampTime = DateTime.UtcNow.Date.AddDays(1);
-			return stampTime;
+			return DateTime.UtcNow.Date.AddDays(1);
 		}
 	}
 

@@ -50,7 +50,7 @@ public class FoliageController {
 		currentSegment.transform.position = new Vector3(0.0f, currentY, 0.0f);
 		currentSegment.gameObject.SetActiveRecursively(true);
 		currentSegment.SendMessage("Appear", SendMessageOptions.DontRequireReceiver);
-		currentY += currentSegment.GetComponent<FoliageSegment>().height;
+		currentY += currentSegment.height;
 	}
 
 	public void GameStarted() {

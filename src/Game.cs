@@ -143,7 +143,7 @@ public class Game : MonoBehaviour
         GameEssientials.FoliageController.GameStarted();
         Director.Instance.CanMissionsGiveXpInstantly = false;
         activeMapLevelSession = new MapLevelSession(levelToPlay);
-		base.gameObject.SetActiveRecursively(true);
+		gameObject.SetActiveRecursively(true);
         player.character.ApplyCustomizationFromUserSettings();
 		Director.AchievementManager.SessionStarted();
         Player.Instance.BeginPlaying();
@@ -180,7 +180,7 @@ public class Game : MonoBehaviour
 
 		activeMapLevelSession = null;
 
-		base.gameObject.SetActiveRecursively(false);
+		gameObject.SetActiveRecursively(false);
 
         Director.ViewManager.RemoveAllFromOverlayStack();
 
@@ -195,7 +195,7 @@ public class Game : MonoBehaviour
 
 	public void RestartGame()
 	{
-		base.gameObject.SetActiveRecursively(false);
-		base.gameObject.SetActiveRecursively(true);
+		gameObject.SetActiveRecursively(false);
+		gameObject.SetActiveRecursively(true);
 	}
 }

@@ -23,8 +23,7 @@ public class GameElementCache : MonoBehaviour
 		Transform prefabTransform = GetPrefabForGameElementId(gameElementId);
 		Transform instance = PoolManager.Pools["GameElements"].SpawnForceActiveRecursively(prefabTransform, pos, Quaternion.identity);
 		if (instance != null) {
-			GameElement element = instance.gameObject.GetComponent<GameElement>();
-			return element;
+			return instance.gameObject.GetComponent<GameElement>();
 		}
 		return null;
 	}
@@ -154,8 +153,7 @@ public class GameElementCache : MonoBehaviour
 	}
 	
 	private UnityEngine.Object TimedResourcesLoad(string path) {
-		UnityEngine.Object asset = Resources.Load(path);
-		return asset;
+		return Resources.Load(path);
 	}
 	
 	private void TimedCreatePrefabPool(PrefabPool prefabPool, SpawnPool spawnPool) {

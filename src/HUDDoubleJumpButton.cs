@@ -111,8 +111,7 @@ public class HUDDoubleJumpButton : MonoBehaviour
 			float progress = Player.Instance.TimeSinceLandedPlatform / GameSettings.bestTimeToDoublejump;
 			progress = Mathf.Clamp(progress, 0f, 2f);
 
-			float alpha = glowBestTime.Evaluate(progress);
-			glowSprite.alpha = alpha;
+			glowSprite.alpha = glowBestTime.Evaluate(progress);
 
 			yield return null;
 		}

@@ -56,14 +56,14 @@ public class LoadingController : MonoBehaviour
         // init director
         for (i = Director.CreateInstanceIfMissingCR(); i.MoveNext(); )
         {
-            UpdateProgress((float)++currStep / (float)totalSteps);
+            UpdateProgress((float)++currStep / totalSteps);
             yield return i.Current;
         }
         
         // init game
         for (i = Game.CreateInstanceIfMissingCR(SwStart, SwStop); i.MoveNext(); )
         {
-            UpdateProgress((float)++currStep / (float)totalSteps);
+            UpdateProgress((float)++currStep / totalSteps);
             yield return i.Current;
         }
         
@@ -77,7 +77,7 @@ public class LoadingController : MonoBehaviour
         SwStop("Map Menu instantiated in");
         
         ++currStep;
-        UpdateProgress((float)currStep / (float)totalSteps);
+        UpdateProgress((float)currStep / totalSteps);
         yield return null;
 
         totalLoadTime.Stop();
@@ -162,8 +162,7 @@ public class LoadingController : MonoBehaviour
         if (Persistence.InitialLaunch)
         {
             tactileSplash.SetActiveRecursively(progress <= 0.2);
-            float firstTimeLoadLoadingBarProgress = Mathf.InverseLerp(0.2f, 1.0f, progress);
-            firstTimeLoadLoadingBar.Progress = firstTimeLoadLoadingBarProgress;
+            firstTimeLoadLoadingBar.Progress = Mathf.InverseLerp(0.2f, 1.0f, progress);
         }
         else
         {

@@ -52,10 +52,9 @@ public class MapGateInfoView : View
 
         if (Director.FacebookClient.IsSessionValid)
         {
-            var cr = Director.ViewManager.ShowModalOverlayCr("FacebookAskForKeysView", null, delegate(object modalResult)
+            yield return Director.ViewManager.ShowModalOverlayCr("FacebookAskForKeysView", null, delegate(object modalResult)
             {
             });
-            yield return cr;
         }
     }
 

@@ -76,8 +76,7 @@ public class MapLevelDot : InstantiatorTraits {
 	}
 	
 	public MapLevel GetMapLevel() {
-		MapLevel mapLevel = Director.MapLevelDatabase.GetMapLevelById(LevelId);
-		return mapLevel;	
+		return Director.MapLevelDatabase.GetMapLevelById(LevelId);
 	}
 	
 	public MapLevel.PersistableState GetMapLevelState() {
@@ -112,8 +111,7 @@ public class MapLevelDot : InstantiatorTraits {
 	[Instantiator.ReadOnlyProperty]
 	public string MapLevelName {
 		get {
-			MapLevelDatabase mapLevelDatabase = Director.MapLevelDatabase;
-			MapLevel mapLevel = mapLevelDatabase.GetMapLevelById(LevelId);
+			MapLevel mapLevel = Director.MapLevelDatabase.GetMapLevelById(LevelId);
 			if (mapLevel != null) {
 				return mapLevel.sceneName;
 			} else {

@@ -147,8 +147,7 @@ public class MapLevelResultView : View
         target3.text = session.Level.minScoreForStar[2].ToString();
         labelMission.text = Director.MapLevelDatabase.GetMapLevelDescription(session.Level);
 
-        Texture2D icon = Director.MapLevelDatabase.icons[(int)session.Level.mainEventType];
-        missionIcon.SetTexture(icon);
+        missionIcon.SetTexture(Director.MapLevelDatabase.icons[(int)session.Level.mainEventType]);
 
         animateFiber = new Fibers.Fiber(Animate());
 

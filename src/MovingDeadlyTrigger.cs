@@ -370,7 +370,7 @@ public class MovingDeadlyTrigger : MonoBehaviour
 
 		yPosition += Speed * Time.deltaTime;
 	
-		float minDistance = ((Component)GameEssientials.GameCamera).transform.position.y - offset; // If in the future we have a level too heigh player will die if you don't pass through the cliffs
+		float minDistance = GameEssientials.GameCamera.transform.position.y - offset; // If in the future we have a level too heigh player will die if you don't pass through the cliffs
 		if(yPosition < minDistance)
 		{
 			yPosition = minDistance;

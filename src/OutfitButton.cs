@@ -48,7 +48,7 @@ public class OutfitButton : MonoBehaviour
 			
 			OutfitDatabase.PresetState presetState = Director.OutfitDatabase.State.GetPresetStateByID(outfit.ID);
 			levelLabel.text = string.Format(Language.Get("LEVEL", "Outfit_View"), presetState.SpecialAbilityLevel);
-			abilityIcon.SetTexture(Director.OutfitDatabase.specialAbilityIcons[(int)outfit.ability] as Texture2D);
+			abilityIcon.SetTexture(Director.OutfitDatabase.specialAbilityIcons[(int)outfit.ability]);
 			
 			pivotAbility.SetActiveRecursively(true);
 		}

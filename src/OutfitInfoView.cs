@@ -71,7 +71,7 @@ public class OutfitInfoView : View {
 		unlockButton.gameObject.SetActiveRecursively(!isUnlocked);
 		unlockPrice.text = outfit.diamondPriceForUnlock.ToString();
 		
-		icon.SetTexture(Director.OutfitDatabase.specialAbilityIcons[(int)outfit.ability] as Texture2D);
+		icon.SetTexture(Director.OutfitDatabase.specialAbilityIcons[(int)outfit.ability]);
 		
 		// Determine if there's a special ability
 		bool hasASpecialAbility = (outfit.ability != SpecialAbilityType.None);

@@ -75,8 +75,7 @@ public class ShopItemCell : UIContainer
 		}
 		else
 		{
-			string translateString = string.Format(ShopItem.SubtitleTranslate, subtitleFormatArg);
-			subTitle.text = translateString;
+			subTitle.text = string.Format(ShopItem.SubtitleTranslate, subtitleFormatArg);
 		}
 	}
 	

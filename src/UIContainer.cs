@@ -126,29 +126,29 @@ public class UIContainer : MonoBehaviour
 
         switch (h)
         {
-            case global::HorizontalAnchor.LeftAndRight:
+            case HorizontalAnchor.LeftAndRight:
                 dtSize.x = changedSize.x;
                 break;
-            case global::HorizontalAnchor.Left:
+            case HorizontalAnchor.Left:
                 dtPos.x -= changedSize.x * 0.5f;
                 break;
-            case global::HorizontalAnchor.Right:
+            case HorizontalAnchor.Right:
                 dtPos.x += changedSize.x * 0.5f;
                 break;
         }
 
         switch (v)
         {
-            case global::VerticalAnchor.TopAndBottom:
+            case VerticalAnchor.TopAndBottom:
                 dtSize.y = changedSize.y;
                 break;
-            case global::VerticalAnchor.Top:
+            case VerticalAnchor.Top:
                 dtPos.y += changedSize.y * 0.5f;
                 break;
-            case global::VerticalAnchor.Bottom:
+            case VerticalAnchor.Bottom:
                 dtPos.y -= changedSize.y * 0.5f;
                 break;
-            case global::VerticalAnchor.Relative:
+            case VerticalAnchor.Relative:
                 dtSize.y = changedSize.y * 0.5f;
                 break;
         }

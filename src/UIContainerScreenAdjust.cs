@@ -72,7 +72,7 @@ public class UIContainerScreenAdjust : MonoBehaviour
                 {
                     // Adjust the new size according to how the old size was adjusted.
                     Vector2 deltaScale = new Vector2(ReferenceSize.x / oldSize.x, ReferenceSize.y / oldSize.y);
-                    LogicalSize = new Vector2((float)Screen.width * deltaScale.x, (float)Screen.height * deltaScale.y);
+                    LogicalSize = new Vector2(Screen.width * deltaScale.x, Screen.height * deltaScale.y);
                 }
                 else
                 {

@@ -55,8 +55,7 @@ public class WatchVideoEarnDiamondsManager
         var secondsLeft = secondsToWait - seconds;
 
         var timeLeft = TimeSpan.FromSeconds(secondsLeft);
-        var timeLeftString = String.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
-        return timeLeftString;
+        return String.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
     }
 
     private DateTime PersistedLastVideoShown
